@@ -1,0 +1,9 @@
+namespace DevExpress.CodeRush.Wizards
+{
+	public enum WizardResult
+	{
+		Succeeded,
+		Cancelled,
+		Failed
+	}
+}
