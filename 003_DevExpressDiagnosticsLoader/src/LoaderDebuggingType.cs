@@ -21,6 +21,18 @@ namespace DevExpress.ZenmeRix.Diagnostics.Loader {
 		Yellow,
 		Clock,
 		CallStack,
-		Method
+		Method,
+		TriggerIdle,
+		TimeSpent,
+		AlreadyLoaded,
+		AssemblyChanged,
+		TypeStartUp,
+		TypeIdle,
+		TypeDemand,
+		TriggerDemand,
+		TriggerEvent,
+		Plug_in,
+		User,
+		Exception
 	}
 }

@@ -135,6 +135,9 @@ namespace DevExpress.ZenmeRix.Loader
         case DemandType.Event:
           item = new DemandableEvent(assembly, reader, version);
           break;
+        case DemandType.ViewPane:
+          item = new DemandableViewPane(assembly, reader, version);
+          break;
         default:
           item = new DemandableItem(assembly, reader, version);
           break;

@@ -11,6 +11,7 @@ using DevExpress.CodeRush.Core;
 using DevExpress.ZenmeRix.Diagnostics.Loader;
 
 namespace DevExpress.ZenmeRix.Loader {
+    using CodeRush = DevExpress.CodeRush.Core.CodeRush;
     public class PlugInAssembly : IPlugInAssembly, IXmlStorable {
         private const PlugInLoadResult
             ALREADY_LOADED = PlugInLoadResult.AlreadyLoaded,

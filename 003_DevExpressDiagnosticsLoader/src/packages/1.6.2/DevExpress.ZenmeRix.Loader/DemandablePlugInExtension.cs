@@ -3,6 +3,7 @@ using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 
 namespace DevExpress.ZenmeRix.Loader {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	public class DemandablePlugInExtension : DemandableItem {
 		string _ExtensionName;
 		string _Category;

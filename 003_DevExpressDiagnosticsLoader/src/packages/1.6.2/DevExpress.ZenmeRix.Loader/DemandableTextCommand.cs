@@ -3,6 +3,7 @@ using System;
 using System.Xml;
 
 namespace DevExpress.ZenmeRix.Loader {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	public class DemandableTextCommand : DemandableItem {
 		string _Description;
 		bool _Visible;

@@ -8,6 +8,7 @@ using System.Xml;
 using DevExpress.CodeRush.Common;
 
 namespace DevExpress.ZenmeRix.Loader {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	public class DemandableToolWindow : DemandableItem {
 		Guid _Guid;
 		TransparentBitmap _Glyph;
@@ -24,6 +25,15 @@ namespace DevExpress.ZenmeRix.Loader {
 		protected internal DemandableToolWindow(PlugInAssembly assembly, XmlReader reader, string version) : base(assembly, reader, version) { }
 
 		protected internal DemandableToolWindow(PlugInAssembly assembly, DemandType type, string name, bool triggersLoad) : base(assembly, type, name, triggersLoad) { }
+
+		protected override void LoadData(XmlReader reader, string version) {
+			_Guid = new Guid(reader.ReadElementString("guid"));
+			_Title = reader.ReadElementString("title");
+			_SubMenu = reader.ReadElementString("submenu");
+			_Glyph = new TransparentBitmap();
+			_Glyph.TransparentColor = GraphicUtilities.StringToColor(reader.ReadElementString("glyphbackcolor"));
+			_Glyph.Bitmap = new Bitmap(new MemoryStream(Convert.FromBase64String(reader.ReadElementString("glyph"))));
+		}
 
 		protected override void StoreData(XmlWriter writer, string version) {
 			writer.WriteElementString("guid", _Guid.ToString("B"));

@@ -3,6 +3,7 @@ using DevExpress.CodeRush.Core;
 using System.Xml;
 
 namespace DevExpress.ZenmeRix.Loader {
+	using CodeRush = DevExpress.CodeRush.Core.CodeRush;
 	public class DemandableViewPane : DemandableItem {
 		string _PaneID;
 

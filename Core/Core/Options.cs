@@ -1,0 +1,114 @@
+using System;
+using System.ComponentModel;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.CodeRush.Common;
+
+namespace DevExpress.CodeRush.Core
+{
+	public enum UserLevel
+	{
+		Novice,
+		Advanced,
+		Expert
+	}
+
+	[AttributeUsage(AttributeTargets.Class)]
+	public class UserLevelAttribute : Attribute
+	{
+		private UserLevel _Level;
+
+		public UserLevelAttribute(UserLevel level)
+		{
+			_Level = level;
+		}
+
+		public UserLevel Level { get { return _Level; } }
+	}
+
+	// A page of DXCore's options dialog. A page class also holds the static GetCategory and GetPageName.
+	public class OptionsPage : UserControl, ISupportInitialize
+	{
+		public virtual string Category { get { return String.Empty; } }
+		public virtual string PageName { get { return String.Empty; } }
+
+		protected virtual void Initialize()
+		{
+		}
+
+		void ISupportInitialize.BeginInit()
+		{
+		}
+		void ISupportInitialize.EndInit()
+		{
+			if (!DesignMode)
+				Initialize();
+		}
+	}
+
+	// An options page as registered: its category, page name and level, and its class unless it is a proxy.
+	public class OptionsPageType
+	{
+		private string _Category;
+		private string _PageName;
+		private UserLevel _Level;
+		private Type _PageType;
+
+		public OptionsPageType(string category, string pageName, UserLevel level)
+		{
+			_Category = category;
+			_PageName = pageName;
+			_Level = level;
+		}
+		public OptionsPageType(Type pageType)
+			: this(CallStatic(pageType, "GetCategory"), CallStatic(pageType, "GetPageName"), GetLevel(pageType))
+		{
+			_PageType = pageType;
+		}
+
+		private static string CallStatic(Type type, string methodName)
+		{
+			return (string)type.GetMethod(methodName, BindingFlags.IgnoreCase | BindingFlags.Static | BindingFlags.Public).Invoke(null, null);
+		}
+		private static UserLevel GetLevel(Type type)
+		{
+			UserLevelAttribute attribute = (UserLevelAttribute)Attribute.GetCustomAttribute(type, typeof(UserLevelAttribute));
+			return attribute == null ? UserLevel.Novice : attribute.Level;
+		}
+
+		public string Category { get { return _Category; } }
+		public string PageName { get { return _PageName; } }
+		public UserLevel Level { get { return _Level; } }
+		public string FullName { get { return _Category + "\\" + _PageName; } }
+		public Type PageType { get { return _PageType; } }
+	}
+
+	public class CodeRushOptions : DemandableRegistry
+	{
+		internal CodeRushOptions() : base(DemandType.OptionsPage)
+		{
+		}
+
+		public void Register(Type pageType)
+		{
+			OptionsPageType page = new OptionsPageType(pageType);
+			Add(page.FullName, page, false);
+			if (CodeRush.Loader != null)
+				CodeRush.Loader.RegisterOptionsPage(page);
+		}
+		public void Register(string category, string pageName, UserLevel level)
+		{
+			OptionsPageType page = new OptionsPageType(category, pageName, level);
+			Add(page.FullName, page, true);
+		}
+
+		// "Category\Page name"
+		public OptionsPageType this[string fullName] { get { return (OptionsPageType)Get(fullName); } }
+
+		public DecoupledStorage GetStorage(string category, string pageName)
+		{
+			return new DecoupledStorage(category, pageName);
+		}
+		public CodeRushPaths Paths { get { return ZenmeRixPaths.GetInstance(); } }
+	}
+}
