@@ -4,6 +4,7 @@ using System.Drawing;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Drawing;
 using DevExpress.CodeRush.Menus;
+using DevExpress.CodeRush.VSCore;
 
 namespace DevExpress.CodeRush.Core
 {
@@ -83,15 +84,37 @@ namespace DevExpress.CodeRush.Core
 		{
 		}
 
+		// An action registered in VS gets a button, tagged with its name, in the menu its CommonMenu names;
+		// a click executes it.
+		private void AddToMenu(Action action)
+		{
+			if (!action.RegisterInVS || Manager.Menus == null)
+				return;
+			MenuBar bar = Manager.Menus.GetMenuBarFinder()[action.CommonMenu];
+			if (bar == null || bar.Find(ControlType.Button, action.ActionName) != null)
+				return;
+			IMenuButton button = bar.AddButton();
+			button.Caption = action.ButtonText.Length > 0 ? action.ButtonText : action.ActionName;
+			button.Tag = action.ActionName;
+			button.TooltipText = action.Description;
+			string actionName = action.ActionName;
+			button.Click += delegate(object sender, MenuButtonClickEventArgs e)
+			{
+				Execute(actionName);
+			};
+		}
+
 		public void Register(Action action)
 		{
 			Add(action.ActionName, action, false);
+			AddToMenu(action);
 			if (CodeRush.Loader != null)
 				CodeRush.Loader.RegisterAction(action);
 		}
 		public void RegisterActionProxy(ActionProxy proxy)
 		{
 			Add(proxy.ActionName, proxy, true);
+			AddToMenu(proxy);
 		}
 
 		public Action this[string actionName] { get { return (Action)Get(actionName); } }

@@ -58,7 +58,13 @@ namespace TestPlugIns.StartUp
 			((ISupportInitialize)this).BeginInit();
 			action.ActionName = Kind + ".Action";
 			action.ButtonText = "Run " + Kind;
-			action.Execute += delegate(ExecuteEventArgs ea) { Log.SendMsg("{0} executed", ea.Action.ActionName); };
+			action.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.ToolsMenu;
+			action.RegisterInVS = true;
+			action.Execute += delegate(ExecuteEventArgs ea)
+			{
+				Log.SendMsg("{0} executed", ea.Action.ActionName);
+				System.Console.WriteLine("{0} executed", ea.Action.ActionName);
+			};
 			textCommand.CommandName = Kind + ".TextCommand";
 			extension.Category = Kind;
 			extension.Name = "Extension";

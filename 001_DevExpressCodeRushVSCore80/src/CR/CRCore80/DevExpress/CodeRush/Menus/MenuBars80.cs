@@ -38,7 +38,7 @@ namespace DevExpress.CodeRush.Menus {
 			object Temporary	= true;
 			MSCommandBars.CommandBar bar	= null;
 			try {
-				bar = CommandBars.Add(Name, MenuBar, Position, Temporary);
+				bar = CommandBars.Add(Name, Position, MenuBar, Temporary);
 			} catch(Exception e) {
 				DevExpress.CodeRush.Diagnostics.Menus.Log.SendException("There was a problem creating a MenuBar with the name, " + name, e);
 			}

@@ -286,15 +286,15 @@ namespace DevExpress.CodeRush.Menus {
 		public override string ToString() { return Control.Caption; }
 
 		public override void CopyTo(MenuBar bar, int index) {
-			object Bar = (bar != null ? ((MenuBar80)bar).Bar : Type.Missing);
-			object Index = (index >= 0 ? index + 1 : Type.Missing);
+			object Bar = (bar != null ? ((MenuBar80)bar).Bar : System.Type.Missing);
+			object Index = (index >= 0 ? index + 1 : System.Type.Missing);
 			Control.Copy(Bar, Index);
 		}
 		public override void Delete() { Control.Delete(false); }
 		public override void Execute() { Control.Execute(); }
 		public override void MoveTo(MenuBar bar, int index) {
-			object Bar = (bar != null ? ((MenuBar80)bar).Bar : Type.Missing);
-			object Index = (index >= 0 ? index + 1 : Type.Missing);
+			object Bar = (bar != null ? ((MenuBar80)bar).Bar : System.Type.Missing);
+			object Index = (index >= 0 ? index + 1 : System.Type.Missing);
 			Control.Move(Bar, Index);
 		}
 		public override void Reset() { Control.Reset(); }

@@ -1,0 +1,64 @@
+using System;
+using DevExpress.CodeRush.Common;
+using DevExpress.CodeRush.Menus;
+using DevExpress.ZenmeRix.Loader;
+
+namespace DevExpress.CodeRush.VSCore
+{
+    // The DXCore start: Visual Studio calls OnConnection with its DTE when it loads DXCore, and
+    // OnDisconnection when it unloads it.
+    public class Connect
+    {
+        private MenuManager80 _Menus;
+        private LoaderEngine _Loader;
+
+        public void OnConnection(EnvDTE.DTE application)
+        {
+            _Menus = new MenuManager80();
+            Manager.Menus = _Menus;
+            _Menus.Start(application);
+            _Loader = new LoaderEngine(new StatusBarFeedback(application.StatusBar));
+            Core.CodeRush.Loader = _Loader;
+            _Loader.StartUp();
+        }
+
+        public void OnDisconnection()
+        {
+            _Loader.UnloadAll();
+            Core.CodeRush.Loader = null;
+            _Menus.Stop();
+            Manager.Menus = null;
+        }
+
+        // The loader's progress, on Visual Studio's status bar.
+        private class StatusBarFeedback : IFeedback
+        {
+            private EnvDTE.StatusBar _StatusBar;
+            private string _SubTitle = String.Empty;
+
+            public StatusBarFeedback(EnvDTE.StatusBar statusBar)
+            {
+                _StatusBar = statusBar;
+            }
+
+            public string SubTitle { set { _SubTitle = value; _StatusBar.Text = value; } }
+            public string Message { set { _StatusBar.Text = _SubTitle + ": " + value; } }
+            public void UpdateProgress(int current, int total)
+            {
+                _StatusBar.Progress(true, _SubTitle, current, total);
+            }
+            public void ClearSubTitle()
+            {
+                _SubTitle = String.Empty;
+            }
+            public void ClearMessage()
+            {
+                _StatusBar.Clear();
+            }
+            public void ClearProgress()
+            {
+                _StatusBar.Progress(false, String.Empty, 0, 0);
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Drawing;
+
+namespace DevExpress.CodeRush.Diagnostics.Menus
+{
+	public sealed class Log
+	{
+		private static LogObject _LogObject = new LogObject("Menus", Color.FromArgb(225, 240, 255));
+
+		private Log()
+		{
+		}
+
+		public static void SendException(string message, Exception value)
+		{
+			_LogObject.SendException(message, value);
+		}
+	}
+}
