@@ -11,6 +11,7 @@ namespace DevExpress.CodeRush.Core
 		private static ILoaderService _Loader;
 		private static int _IdleTimerDisabled;
 		private static System.Windows.Forms.Timer _IdleTimer;
+		private static System.Windows.Forms.IWin32Window _IDE;
 
 		private static CodeRushCommands _Command = new CodeRushCommands();
 		private static CodeRushTextCommands _TextCommands = new CodeRushTextCommands();
@@ -55,6 +56,8 @@ namespace DevExpress.CodeRush.Core
 				_IdleTimerDisabled--;
 		}
 
+		// The IDE's main window, owner of DXCore's dialogs; set by the DXCore start.
+		public static System.Windows.Forms.IWin32Window IDE { get { return _IDE; } set { _IDE = value; } }
 		public static CodeRushCommands Command { get { return _Command; } }
 		public static CodeRushTextCommands TextCommands { get { return _TextCommands; } }
 		public static CodeRushOptions Options { get { return _Options; } }
@@ -84,6 +87,8 @@ namespace DevExpress.CodeRush.Core
 			else
 				_Proxies.Remove(name);
 		}
+
+		internal Hashtable Items { get { return _Items; } }
 
 		internal object Get(string name)
 		{

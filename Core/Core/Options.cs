@@ -26,11 +26,75 @@ namespace DevExpress.CodeRush.Core
 		public UserLevel Level { get { return _Level; } }
 	}
 
+	public class OptionsPageEventArgs : EventArgs
+	{
+		private OptionsPage _Page;
+
+		public OptionsPageEventArgs(OptionsPage page)
+		{
+			_Page = page;
+		}
+
+		public OptionsPage Page { get { return _Page; } }
+	}
+
+	public class OptionsPageStorageEventArgs : OptionsPageEventArgs
+	{
+		private DecoupledStorage _Storage;
+
+		public OptionsPageStorageEventArgs(OptionsPage page, DecoupledStorage storage) : base(page)
+		{
+			_Storage = storage;
+		}
+
+		public DecoupledStorage Storage { get { return _Storage; } }
+	}
+
+	public delegate void PreparePageEventHandler(object sender, OptionsPageStorageEventArgs ea);
+	public delegate void CommitChangesEventHandler(object sender, OptionsPageStorageEventArgs ea);
+	public delegate void RestoreDefaultsEventHandler(object sender, OptionsPageEventArgs ea);
+
+	public class OptionsChangedEventArgs : EventArgs
+	{
+		private OptionsPageType _PageType;
+
+		public OptionsChangedEventArgs(OptionsPageType pageType)
+		{
+			_PageType = pageType;
+		}
+
+		// The page whose options were committed.
+		public OptionsPageType PageType { get { return _PageType; } }
+	}
+
+	public delegate void OptionsChangedEventHandler(OptionsChangedEventArgs ea);
+
 	// A page of DXCore's options dialog. A page class also holds the static GetCategory and GetPageName.
+	// The dialog raises PreparePage with the page's storage, CommitChanges into it on OK, and RestoreDefaults.
 	public class OptionsPage : UserControl, ISupportInitialize
 	{
+		public event PreparePageEventHandler PreparePage;
+		public event CommitChangesEventHandler CommitChanges;
+		public event RestoreDefaultsEventHandler RestoreDefaults;
+
 		public virtual string Category { get { return String.Empty; } }
 		public virtual string PageName { get { return String.Empty; } }
+
+		internal void RaisePreparePage(DecoupledStorage storage)
+		{
+			if (PreparePage != null)
+				PreparePage(this, new OptionsPageStorageEventArgs(this, storage));
+		}
+		internal void RaiseCommitChanges(DecoupledStorage storage)
+		{
+			if (CommitChanges != null)
+				CommitChanges(this, new OptionsPageStorageEventArgs(this, storage));
+		}
+		internal void RaiseRestoreDefaults()
+		{
+			if (RestoreDefaults != null)
+				RestoreDefaults(this, new OptionsPageEventArgs(this));
+		}
 
 		protected virtual void Initialize()
 		{
@@ -108,6 +172,22 @@ namespace DevExpress.CodeRush.Core
 		public DecoupledStorage GetStorage(string category, string pageName)
 		{
 			return new DecoupledStorage(category, pageName);
+		}
+		// "Category\Page name"
+		public DecoupledStorage GetStorage(string fullName)
+		{
+			int split = fullName.LastIndexOf('\\');
+			return new DecoupledStorage(fullName.Substring(0, split + 1).TrimEnd('\\'), fullName.Substring(split + 1));
+		}
+		public string[] Names
+		{
+			get
+			{
+				string[] result = new string[Items.Count];
+				Items.Keys.CopyTo(result, 0);
+				Array.Sort(result);
+				return result;
+			}
 		}
 		public CodeRushPaths Paths { get { return ZenmeRixPaths.GetInstance(); } }
 	}

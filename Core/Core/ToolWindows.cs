@@ -1,7 +1,10 @@
 using System;
+using System.Collections;
 using System.Drawing;
+using System.Windows.Forms;
 using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Drawing;
+using DevExpress.CodeRush.PlugInCore;
 
 namespace DevExpress.CodeRush.Core
 {
@@ -91,5 +94,35 @@ namespace DevExpress.CodeRush.Core
 		}
 
 		public ToolWindow this[Guid guid] { get { return (ToolWindow)Get(guid.ToString("B")); } }
+
+		private Hashtable _Frames = new Hashtable();
+
+		// Shows the tool window in its frame, creating it if it is not open; the window's title is the frame's.
+		public ToolWindowPlugIn Show(Type windowType)
+		{
+			Form frame = (Form)_Frames[windowType];
+			if (frame == null)
+			{
+				ToolWindow window = this[windowType.GUID] ?? new ToolWindow(windowType);
+				ToolWindowPlugIn plugIn = (ToolWindowPlugIn)Activator.CreateInstance(windowType);
+				frame = new Form();
+				frame.Text = window.Title;
+				frame.ClientSize = plugIn.Size;
+				frame.ShowInTaskbar = false;
+				plugIn.Dock = DockStyle.Fill;
+				frame.Controls.Add(plugIn);
+				frame.FormClosed += delegate
+				{
+					_Frames.Remove(windowType);
+					plugIn.RaiseWindowHide();
+					plugIn.Dispose();
+				};
+				_Frames[windowType] = frame;
+				frame.Show(CodeRush.IDE);
+				plugIn.RaiseWindowShow();
+			}
+			frame.Activate();
+			return (ToolWindowPlugIn)frame.Controls[0];
+		}
 	}
 }

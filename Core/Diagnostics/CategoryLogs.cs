@@ -17,3 +17,20 @@ namespace DevExpress.CodeRush.Diagnostics.Menus
 		}
 	}
 }
+
+namespace DevExpress.CodeRush.Diagnostics.UserInterface
+{
+	public sealed class Log
+	{
+		private static LogObject _LogObject = new LogObject("User Interface", Color.FromArgb(255, 245, 225));
+
+		private Log()
+		{
+		}
+
+		public static void SendException(string message, Exception value)
+		{
+			_LogObject.SendException(message, value);
+		}
+	}
+}

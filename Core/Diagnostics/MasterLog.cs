@@ -35,6 +35,12 @@ namespace DevExpress.CodeRush.Diagnostics
 		public int ImageIndex { get { return _ImageIndex; } }
 		public DateTime TimeStamp { get { return _TimeStamp; } }
 
+		// A control that shows the item's data, where plain lines don't; none for plain items.
+		public virtual System.Windows.Forms.Control GetViewer()
+		{
+			return null;
+		}
+
 		internal void SetIndexes(int index)
 		{
 			_Index = index;
@@ -111,12 +117,15 @@ namespace DevExpress.CodeRush.Diagnostics
 	public sealed class MasterLog
 	{
 		private static LogItemCollection _Items = new LogItemCollection();
+		private static System.Windows.Forms.ImageList _Images = new System.Windows.Forms.ImageList();
 
 		private MasterLog()
 		{
 		}
 
 		public static LogItemCollection Items { get { return _Items; } }
+		// The items' images, by ImageIndex.
+		public static System.Windows.Forms.ImageList Images { get { return _Images; } }
 	}
 
 	public delegate void LogObjectHandler(LogObject obj);

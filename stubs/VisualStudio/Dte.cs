@@ -11,6 +11,7 @@ namespace VisualStudio
 		private CommandBars _CommandBars = new CommandBars();
 		private Commands _Commands;
 		private StatusBar _StatusBar = new StatusBar();
+		private Window _MainWindow = new Window("Visual Studio stand-in");
 
 		public Dte()
 		{
@@ -26,6 +27,7 @@ namespace VisualStudio
 		public Commands Commands { get { return _Commands; } }
 		public StatusBar StatusBar { get { return _StatusBar; } }
 		public string Version { get { return "8.0"; } }
+		public Window MainWindow { get { return _MainWindow; } }
 
 		// A named command, or else the command bar control tagged with that name, is executed.
 		public void ExecuteCommand(string CommandName, string CommandArgs)
@@ -146,6 +148,19 @@ namespace VisualStudio
 		{
 			Runs++;
 		}
+	}
+
+	// The stand-in shows no main window of its own: its handle is none, and DXCore's windows stand alone.
+	[As(typeof(EnvDTE.Window))]
+	public class Window
+	{
+		internal Window(string caption)
+		{
+			Caption = caption;
+		}
+
+		public string Caption { get; set; }
+		public IntPtr HWnd { get { return IntPtr.Zero; } }
 	}
 
 	[As(typeof(EnvDTE.StatusBar))]

@@ -1,5 +1,5 @@
 // Stand-in for Visual Studio's devenv.exe: creates the DTE, loads DXCore into it, acts on its switches,
-// stays up while a window it opened is open, then unloads DXCore.
+// stays up while a window it opened is visible, then unloads DXCore.
 //   /command <name>   executes a command (as devenv's own switch does)
 using System;
 using System.Windows.Forms;
@@ -15,8 +15,10 @@ namespace VisualStudio
 			{
 				Application.Idle += delegate
 				{
-					if (Application.OpenForms.Count == 0)
-						ExitThread();
+					foreach (Form form in Application.OpenForms)
+						if (form.Visible)
+							return;
+					ExitThread();
 				};
 			}
 		}
@@ -38,8 +40,7 @@ namespace VisualStudio
 						dte.ExecuteCommand(args[i], string.Empty);
 					}
 				}
-				if (Application.OpenForms.Count > 0)
-					Application.Run(new WindowsOpen());
+				Application.Run(new WindowsOpen());
 			}
 			catch (ArgumentException e)
 			{

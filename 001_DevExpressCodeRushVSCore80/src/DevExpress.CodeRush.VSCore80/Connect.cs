@@ -17,6 +17,14 @@ namespace DevExpress.CodeRush.VSCore
             _Menus = new MenuManager80();
             Manager.Menus = _Menus;
             _Menus.Start(application);
+            Core.CodeRush.IDE = new IdeWindow(application.MainWindow.HWnd);
+            Core.Action options = new Core.Action();
+            options.ActionName = "Options";
+            options.ButtonText = "DXCore &Options...";
+            options.CommonMenu = VsCommonBar.ToolsMenu;
+            options.RegisterInVS = true;
+            options.Execute += delegate { Core.OptionsDialog.ShowOptions(); };
+            Core.CodeRush.Command.Register(options);
             _Loader = new LoaderEngine(new StatusBarFeedback(application.StatusBar));
             Core.CodeRush.Loader = _Loader;
             _Loader.StartUp();
@@ -26,8 +34,21 @@ namespace DevExpress.CodeRush.VSCore
         {
             _Loader.UnloadAll();
             Core.CodeRush.Loader = null;
+            Core.CodeRush.IDE = null;
             _Menus.Stop();
             Manager.Menus = null;
+        }
+
+        private class IdeWindow : System.Windows.Forms.IWin32Window
+        {
+            private IntPtr _Handle;
+
+            public IdeWindow(IntPtr handle)
+            {
+                _Handle = handle;
+            }
+
+            public IntPtr Handle { get { return _Handle; } }
         }
 
         // The loader's progress, on Visual Studio's status bar.

@@ -8,7 +8,6 @@ using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.Menus;
 using DevExpress.CodeRush.PlugInCore;
-using DevExpress.CodeRush.StructuralParser;
 
 namespace DX_MessageLog
 {

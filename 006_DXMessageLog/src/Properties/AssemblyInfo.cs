@@ -1,0 +1,3 @@
+using DevExpress.CodeRush.Common;
+
+[assembly: ZenmeRixAssembly("Message Log", ZenmeRixAssemblyType.ZenmeRixPlugIn, PlugInLoadType.StartUp)]
