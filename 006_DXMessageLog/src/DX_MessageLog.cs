@@ -758,7 +758,7 @@ namespace DX_MessageLog {
 			if (System.IO.File.Exists(fileName)) {
 				try { tlLogItems.RestoreLayoutFromXml(fileName); }
 				catch (Exception ex) {
-					UserInterface.Log.SendException(string.Format("Exception raised while reading from: \"{0}\"", fileName), ex);
+					Log.SendException(string.Format("Exception raised while reading from: \"{0}\"", fileName), ex);
 				}
 			}
 
@@ -859,7 +859,7 @@ namespace DX_MessageLog {
 		private void tlLogItems_NodesReloaded(object sender, System.EventArgs e) {
 			try { if (cmdAutoScroll.Down) tlLogItems.MoveLast(); }
 			catch (Exception ex) {
-				UserInterface.Log.SendException("Problem moving to the last node in the Event Log.", ex);
+				Log.SendException("Problem moving to the last node in the Event Log.", ex);
 			}
 		}
 

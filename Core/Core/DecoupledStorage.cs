@@ -7,7 +7,7 @@ using System.Xml;
 namespace DevExpress.CodeRush.Core
 {
 	// Settings of one category and page: sections of keys and values, kept in
-	// <settings>/<category>/<page>.xml and written back when disposed.
+	// <settings>/<category>/<page>.settings.xml and written back when disposed.
 	public class DecoupledStorage : IDisposable
 	{
 		private string _RelativePath;
@@ -16,7 +16,7 @@ namespace DevExpress.CodeRush.Core
 
 		public DecoupledStorage(string category, string pageName)
 		{
-			_RelativePath = Path.Combine(category, pageName + ".xml");
+			_RelativePath = Path.Combine(category, pageName + ".settings.xml");
 			string fileName = ZenmeRixPaths.GetInstance().GetSettingsReadPath(_RelativePath);
 			if (File.Exists(fileName))
 				Load(fileName);

@@ -58,7 +58,7 @@ namespace DXCore.Tests
 				string loaderSettings = Path.Combine(install.Root, "settings", "Loader");
 				Assert.True(File.Exists(Path.Combine(loaderSettings, "system-plugin-profiles.xml")));
 				Assert.True(File.Exists(Path.Combine(loaderSettings, "plugin-profiles.xml")));
-				Assert.True(File.Exists(Path.Combine(loaderSettings, "User DemandableItem Data.xml")));
+				Assert.True(File.Exists(Path.Combine(loaderSettings, "User DemandableItem Data.settings.xml")));
 
 				Assert.True(install["StartUp"].Loaded);
 				Assert.False(install["Idle"].Loaded);

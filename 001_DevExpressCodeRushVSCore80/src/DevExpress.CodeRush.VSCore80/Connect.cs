@@ -17,7 +17,8 @@ namespace DevExpress.CodeRush.VSCore
             _Menus = new MenuManager80();
             Manager.Menus = _Menus;
             _Menus.Start(application);
-            Core.CodeRush.IDE = new IdeWindow(application.MainWindow.HWnd);
+            IntPtr mainWindow = application.MainWindow.HWnd;
+            Core.CodeRush.IDE = mainWindow == IntPtr.Zero ? null : new IdeWindow(mainWindow);
             Core.Action options = new Core.Action();
             options.ActionName = "Options";
             options.ButtonText = "DXCore &Options...";
