@@ -52,7 +52,11 @@ namespace DevExpress.CodeRush.Core
 		}
 	}
 
-	public class ZenmeRixPaths : CodeRushPaths
+}
+
+namespace DevExpress.CodeRush.Common
+{
+	public class ZenmeRixPaths : DevExpress.CodeRush.Core.CodeRushPaths
 	{
 		public static ZenmeRixPaths GetInstance()
 		{

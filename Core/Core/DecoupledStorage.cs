@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Xml;
+using DevExpress.CodeRush.Common;
 
 namespace DevExpress.CodeRush.Core
 {

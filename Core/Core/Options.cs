@@ -153,9 +153,30 @@ namespace DevExpress.CodeRush.Core
 		{
 		}
 
+		// The categories of the registered pages are kept in "Options Services.ini", where the wizards read them.
+		private void AddCategory(string category)
+		{
+			string fileName = Paths.GetSettingsWritePath("Options Services.ini");
+			string installed = Paths.GetSettingsReadPath("Options Services.ini");
+			if (!System.IO.File.Exists(fileName) && System.IO.File.Exists(installed))
+			{
+				System.IO.Directory.CreateDirectory(Paths.SettingsPreferredPath);
+				System.IO.File.Copy(installed, fileName);
+			}
+			IniFile services = new IniFile(fileName);
+			int count = Convert.ToInt32(services.GetValue("Registered", "Categories_Count") ?? "0");
+			for (int i = 0; i < count; i++)
+				if (services.GetValue("Registered", "Categories_" + i) == category)
+					return;
+			services.SetValue("Registered", "Categories_" + count, category);
+			services.SetValue("Registered", "Categories_Count", Convert.ToString(count + 1));
+			services.UpdateFile();
+		}
+
 		public void Register(Type pageType)
 		{
 			OptionsPageType page = new OptionsPageType(pageType);
+			AddCategory(page.Category);
 			Add(page.FullName, page, false);
 			if (CodeRush.Loader != null)
 				CodeRush.Loader.RegisterOptionsPage(page);
@@ -163,6 +184,7 @@ namespace DevExpress.CodeRush.Core
 		public void Register(string category, string pageName, UserLevel level)
 		{
 			OptionsPageType page = new OptionsPageType(category, pageName, level);
+			AddCategory(category);
 			Add(page.FullName, page, true);
 		}
 

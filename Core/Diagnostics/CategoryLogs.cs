@@ -34,3 +34,21 @@ namespace DevExpress.CodeRush.Diagnostics.UserInterface
 		}
 	}
 }
+
+namespace DevExpress.CodeRush.Diagnostics.Wizards
+{
+	public sealed class Log
+	{
+		private static LogObject _LogObject = new LogObject("Wizards", Color.FromArgb(235, 255, 235));
+
+		private Log()
+		{
+		}
+
+		public static void SendException(string message, Exception value) { _LogObject.SendException(message, value); }
+		public static void SendWarning(string message, params object[] args) { _LogObject.SendWarning(message, args); }
+		public static void SendString(string message, string value) { _LogObject.SendString(message, value); }
+		public static void SendAssigned(string message, object value) { _LogObject.SendAssigned(message, value); }
+		public static void SendBool(string message, bool value) { _LogObject.SendBool(message, value); }
+	}
+}

@@ -1,13 +1,15 @@
 // Stand-in for Visual Studio: the automation object (DTE) with its command bars, commands and status bar.
 using System;
 using System.Collections;
+using EnvDTE;
 using MSCB = Microsoft.VisualStudio.CommandBars;
 
 namespace VisualStudio
 {
-	[As(typeof(EnvDTE.DTE), typeof(EnvDTE._DTE))]
+	[As(typeof(EnvDTE80.DTE2), typeof(EnvDTE.DTE), typeof(EnvDTE._DTE))]
 	public class Dte
 	{
+		private Solution _Solution = new Solution();
 		private CommandBars _CommandBars = new CommandBars();
 		private Commands _Commands;
 		private StatusBar _StatusBar = new StatusBar();
@@ -28,6 +30,27 @@ namespace VisualStudio
 		public StatusBar StatusBar { get { return _StatusBar; } }
 		public string Version { get { return "8.0"; } }
 		public Window MainWindow { get { return _MainWindow; } }
+		public Solution Solution { get { return _Solution; } }
+		public Dte DTE { get { return this; } }
+
+		// Runs the wizard that the .vsz names by its ProgID (as registered by /regwizards); its Param= lines are the custom params.
+		public wizardResult LaunchWizard(string VSZFile, ref object[] ContextParams)
+		{
+			string progId = null;
+			ArrayList customParams = new ArrayList();
+			foreach (string line in System.IO.File.ReadAllLines(Solution.Local(VSZFile)))
+			{
+				if (line.StartsWith("Wizard="))
+					progId = line.Substring("Wizard=".Length).Trim();
+				else if (line.StartsWith("Param="))
+					customParams.Add(line.Substring("Param=".Length));
+			}
+			EnvDTE.IDTWizard wizard = (EnvDTE.IDTWizard)Activator.CreateInstance(ComRegistry.GetType(progId));
+			object[] custom = customParams.ToArray();
+			wizardResult result = wizardResult.wizardResultFailure;
+			wizard.Execute(ComProxy.Wrap(this), MainWindow.HWnd, ref ContextParams, ref custom, ref result);
+			return result;
+		}
 
 		// A named command, or else the command bar control tagged with that name, is executed.
 		public void ExecuteCommand(string CommandName, string CommandArgs)
@@ -151,6 +174,7 @@ namespace VisualStudio
 	}
 
 	// The stand-in shows no main window of its own: its handle is none, and DXCore's windows stand alone.
+	// An editor window shows its document; activating it is reported on the console.
 	[As(typeof(EnvDTE.Window))]
 	public class Window
 	{
@@ -158,9 +182,19 @@ namespace VisualStudio
 		{
 			Caption = caption;
 		}
+		internal Window(string caption, Document document) : this(caption)
+		{
+			Document = document;
+		}
 
 		public string Caption { get; set; }
 		public IntPtr HWnd { get { return IntPtr.Zero; } }
+		public Document Document { get; private set; }
+		public void Activate()
+		{
+			if (Document != null)
+				Console.WriteLine("[editor] " + Document.FullName);
+		}
 	}
 
 	[As(typeof(EnvDTE.StatusBar))]

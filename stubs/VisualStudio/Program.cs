@@ -1,6 +1,8 @@
 // Stand-in for Visual Studio's devenv.exe: creates the DTE, loads DXCore into it, acts on its switches,
 // stays up while a window it opened is visible, then unloads DXCore.
 //   /command <name>   executes a command (as devenv's own switch does)
+//   /regwizards <assembly>, /unregwizards <assembly>   what regasm does for the wizard assembly
+//   /additem <project file> <item template .vsz> <item name>   Add New Item: the item's wizard on the project
 using System;
 using System.Windows.Forms;
 using DevExpress.CodeRush.VSCore;
@@ -34,10 +36,21 @@ namespace VisualStudio
 			{
 				for (int i = 0; i < args.Length; i++)
 				{
-					if (args[i].ToLowerInvariant() == "/command" && i + 1 < args.Length)
+					string option = args[i].ToLowerInvariant();
+					if (option == "/command" && i + 1 < args.Length)
 					{
 						Console.WriteLine("Executing command: " + args[++i]);
 						dte.ExecuteCommand(args[i], string.Empty);
+					}
+					else if ((option == "/regwizards" || option == "/unregwizards") && i + 1 < args.Length)
+						ComRegistry.Register(args[++i], option == "/regwizards");
+					else if (option == "/additem" && i + 3 < args.Length)
+					{
+						Project project = dte.Solution.AddFromFile(args[i + 1], false);
+						object[] context = new object[] { "{0F90E1D1-4999-11D1-B6D1-00A0C90F2744}", project.Name, ComProxy.Wrap(project.ProjectItems),
+							System.IO.Path.GetDirectoryName(project.FullName), args[i + 3], Solution.TemplateRoot, false };
+						Console.WriteLine("Wizard result: " + dte.LaunchWizard(System.IO.Path.Combine(dte.Solution.ProjectItemsTemplatePath(project.Kind), args[i + 2]), ref context));
+						i += 3;
 					}
 				}
 				Application.Run(new WindowsOpen());

@@ -7,6 +7,7 @@ using DevExpress.CodeRush.Controls.XtraBars;
 using DevExpress.CodeRush.Controls.XtraEditors;
 using DevExpress.CodeRush.Controls.XtraTreeList;
 using DevExpress.CodeRush.Controls.XtraTreeList.Nodes;
+using DevExpress.CodeRush.Common;
 using DevExpress.CodeRush.Core;
 using DevExpress.CodeRush.Diagnostics;
 using DevExpress.CodeRush.VSCore;
@@ -60,30 +61,6 @@ namespace DXCore.Tests
 		}
 		private string Status { get { return Field<System.Windows.Forms.StatusBar>("status").Text; } }
 
-		// Answers the save dialog that the next step opens with the file name, as a user would.
-		private static void AnswerSaveDialog(string fileName)
-		{
-			Timer timer = new Timer();
-			timer.Interval = 200;
-			timer.Tick += delegate
-			{
-				foreach (Form form in Application.OpenForms)
-				{
-					if (form.Text != "Save ZenmeRix Log")
-						continue;
-					timer.Stop();
-					foreach (Control control in form.Controls)
-						if (control is ComboBox && control.Text == "")
-							control.Text = fileName;
-					foreach (Control control in form.Controls)
-						if (control is Button && control.Text == "Save")
-							((Button)control).PerformClick();
-					return;
-				}
-			};
-			timer.Start();
-		}
-
 		[Fact]
 		public void TheToolsMenuShowsAndSavesTheLog()
 		{
@@ -96,7 +73,11 @@ namespace DXCore.Tests
 			Assert.Equal(string.Format("{0} Items", MasterLog.Items.Count), Status);
 
 			string fileName = Path.Combine(_Install.Root, "saved.dxlog");
-			AnswerSaveDialog(fileName);
+			Dialogs.Answer("Save ZenmeRix Log", delegate(Form dialog)
+			{
+				Dialogs.Find<ComboBox>(dialog, delegate(ComboBox box) { return box.Text == ""; }).Text = fileName;
+				Dialogs.Click(dialog, "Save");
+			});
 			_Dte.ExecuteCommand("SaveMessageLog", "");
 			Assert.Contains("Initializing loader engine...", File.ReadAllText(fileName));
 		}

@@ -73,7 +73,7 @@ namespace DevExpress.CodeRush.Wizards
                               new TemplateArgument( "NAMESPACE", lNamespaceName ),
                               new TemplateArgument( "CLASSNAME", lClassName ) );
                               
-            Window lWindow = lProjectItem.Open( Constants.vsViewKindCode );
+            Window lWindow = lProjectItem.Open( EnvDTE.Constants.vsViewKindCode );
             lWindow.Activate();
 
             return wizardResult.wizardResultSuccess;

@@ -12,7 +12,7 @@ using DevExpress.CodeRush.Diagnostics.Wizards;
 namespace DevExpress.CodeRush.Wizards.Base
 {
     [ComVisible(false)]
-	public abstract class BaseWizard : IDTWizard
+	public abstract partial class BaseWizard : IDTWizard
 	{
         [ComVisible(false)]
 		protected struct TemplateArgument
@@ -173,7 +173,7 @@ namespace DevExpress.CodeRush.Wizards.Base
 					doc.Selection.Delete(1);
 			}
 		}
-		protected void ReplaceArguments(ProjectItem item, TemplateArgument[] args)
+		protected void ReplaceArguments(ProjectItem item, params TemplateArgument[] args)
 		{
 			Window wnd = item.Open(EnvDTE.Constants.vsViewKindCode);
 			TextDocument doc = (TextDocument)item.Document.Object("TextDocument");

@@ -62,7 +62,7 @@ namespace DevExpress.CodeRush.Wizards
             string lClassName = Path.GetFileNameWithoutExtension(NewItemName);
             ReplaceArguments(lProjectItem, new TemplateArgument("NAMESPACE", lNamespace), new TemplateArgument("CLASSNAME", lClassName));
 
-            Window lWindow = lProjectItem.Open(Constants.vsViewKindCode);
+            Window lWindow = lProjectItem.Open(EnvDTE.Constants.vsViewKindCode);
             lWindow.Activate();
 
             return wizardResult.wizardResultSuccess;
@@ -122,7 +122,7 @@ namespace DevExpress.CodeRush.Wizards
             string lClassName = Path.GetFileNameWithoutExtension(NewItemName);
             ReplaceArguments(lProjectItem, new TemplateArgument("NAMESPACE", lNamespace), new TemplateArgument("CLASSNAME", lClassName));
 
-            Window lWindow = lProjectItem.Open(Constants.vsViewKindCode);
+            Window lWindow = lProjectItem.Open(EnvDTE.Constants.vsViewKindCode);
             lWindow.Activate();
 
             return wizardResult.wizardResultSuccess;

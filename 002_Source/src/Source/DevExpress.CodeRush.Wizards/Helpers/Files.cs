@@ -30,7 +30,7 @@ namespace DevExpress.CodeRush.Wizards.Helpers
 			if ( lActiveObject != null )
 				return ( DTE )lActiveObject;
 
-			Type lType = Type.GetTypeFromProgID( aDTEProgID );
+			Type lType = Type.GetType( System.Configuration.ConfigurationManager.AppSettings[ aDTEProgID ] ?? "" ) ?? Type.GetTypeFromProgID( aDTEProgID );
 			if ( lType == null )
 				return null;
 
@@ -62,8 +62,8 @@ namespace DevExpress.CodeRush.Wizards.Helpers
 			{
                 switch ( language )
                 {
-                    case "Basic": return @"Local Project Items\CodeRush\CodeRush.vsdir";
-                    default: return @"LocalProjectItems\CodeRush\CodeRush.vsdir";
+                    case "Basic": return Path.Combine( "Local Project Items", "CodeRush", "CodeRush.vsdir" );
+                    default: return Path.Combine( "LocalProjectItems", "CodeRush", "CodeRush.vsdir" );
                 }
 			}
 		}

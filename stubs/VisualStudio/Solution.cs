@@ -1,0 +1,420 @@
+// Stand-in for Visual Studio: the solution, its projects (project files on disk), their items and
+// references, and text documents that edit the items' files.
+using System;
+using System.Collections;
+using System.IO;
+using System.Xml;
+using EnvDTE;
+
+namespace VisualStudio
+{
+	[As(typeof(EnvDTE.Solution))]
+	public class Solution : IEnumerable
+	{
+		private ArrayList _Projects = new ArrayList();
+
+		// Where this stand-in keeps its project and item templates, by language folder.
+		internal static string TemplateRoot
+		{
+			get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Solution).Assembly.Location), "VisualStudio"); }
+		}
+		internal static string Language(string projectKind)
+		{
+			return String.Compare(projectKind, Project.BasicKind, true) == 0 ? "VisualBasic" : "CSharp";
+		}
+		// Paths that the project's code gives with '\' take it as a separator.
+		internal static string Local(string path)
+		{
+			return path.Replace('\\', System.IO.Path.DirectorySeparatorChar);
+		}
+
+		private static string TemplateFolder(string kind, string projectKind)
+		{
+			string folder = System.IO.Path.Combine(TemplateRoot, kind, Language(projectKind));
+			Directory.CreateDirectory(folder);
+			return folder + System.IO.Path.DirectorySeparatorChar;
+		}
+		public string get_TemplatePath(string ProjectType)
+		{
+			return TemplateFolder("ProjectTemplates", ProjectType);
+		}
+		public string ProjectItemsTemplatePath(string ProjectKind)
+		{
+			return TemplateFolder("ItemTemplates", ProjectKind);
+		}
+
+		public int Count { get { return _Projects.Count; } }
+		public Project Item(object index)
+		{
+			return (Project)_Projects[Convert.ToInt32(index) - 1];
+		}
+		public IEnumerator GetEnumerator()
+		{
+			return _Projects.GetEnumerator();
+		}
+		public Project AddFromFile(string FileName, bool Exclusive)
+		{
+			Project project = new Project(Local(FileName));
+			_Projects.Add(project);
+			return project;
+		}
+	}
+
+	[As(typeof(EnvDTE.Project))]
+	public class Project
+	{
+		internal const string CSharpKind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+		internal const string BasicKind = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
+		private XmlDocument _Xml = new XmlDocument();
+		private ProjectItems _ProjectItems;
+		private VSProject _VSProject;
+
+		internal Project(string fileName)
+		{
+			FullName = System.IO.Path.GetFullPath(fileName);
+			_Xml.Load(FullName);
+			_ProjectItems = new ProjectItems(this);
+			_VSProject = new VSProject(this);
+		}
+
+		internal string Folder { get { return System.IO.Path.GetDirectoryName(FullName); } }
+		internal XmlNodeList Items(string kind)
+		{
+			return _Xml.SelectNodes(string.Format("//*[local-name()='{0}']", kind));
+		}
+		// Adds <kind Include="include"> to the project file, with its metadata.
+		internal XmlElement AddItem(string kind, string include)
+		{
+			XmlNode group = Items(kind).Count > 0 ? Items(kind)[0].ParentNode : _Xml.DocumentElement.AppendChild(_Xml.CreateElement("ItemGroup", _Xml.DocumentElement.NamespaceURI));
+			XmlElement item = _Xml.CreateElement(kind, _Xml.DocumentElement.NamespaceURI);
+			item.SetAttribute("Include", include);
+			group.AppendChild(item);
+			Save();
+			return item;
+		}
+		internal void SetMetadata(XmlElement item, string name, string value)
+		{
+			XmlElement element = (XmlElement)item.SelectSingleNode(string.Format("*[local-name()='{0}']", name));
+			if (element == null)
+				element = (XmlElement)item.AppendChild(_Xml.CreateElement(name, _Xml.DocumentElement.NamespaceURI));
+			element.InnerText = value;
+			Save();
+		}
+
+		public string Name { get { return System.IO.Path.GetFileNameWithoutExtension(FullName); } }
+		public string FileName { get { return FullName; } }
+		public string FullName { get; private set; }
+		public string Kind { get { return FullName.EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase) ? BasicKind : CSharpKind; } }
+		public ProjectItems ProjectItems { get { return _ProjectItems; } }
+		public object Object { get { return _VSProject; } }
+		public void Save()
+		{
+			_Xml.Save(FullName);
+		}
+	}
+
+	[As(typeof(EnvDTE.ProjectItems))]
+	public class ProjectItems : IEnumerable
+	{
+		private Project _Project;
+
+		internal ProjectItems(Project project)
+		{
+			_Project = project;
+		}
+
+		private ArrayList List
+		{
+			get
+			{
+				ArrayList result = new ArrayList();
+				foreach (XmlElement item in _Project.Items("Compile"))
+					result.Add(new ProjectItem(_Project, item.GetAttribute("Include")));
+				return result;
+			}
+		}
+
+		public Project ContainingProject { get { return _Project; } }
+		public int Count { get { return List.Count; } }
+		public ProjectItem Item(object index)
+		{
+			foreach (ProjectItem item in List)
+				if (index is string ? item.Name == (string)index : false)
+					return item;
+			return (ProjectItem)List[Convert.ToInt32(index) - 1];
+		}
+		public IEnumerator GetEnumerator()
+		{
+			return List.GetEnumerator();
+		}
+		// A copy of the template, named Name, in the project's folder.
+		public ProjectItem AddFromTemplate(string FileName, string Name)
+		{
+			File.Copy(Solution.Local(FileName), System.IO.Path.Combine(_Project.Folder, Name), true);
+			_Project.AddItem("Compile", Name);
+			return new ProjectItem(_Project, Name);
+		}
+	}
+
+	[As(typeof(EnvDTE.ProjectItem))]
+	public class ProjectItem
+	{
+		private Project _Project;
+		private Document _Document;
+
+		internal ProjectItem(Project project, string include)
+		{
+			_Project = project;
+			Name = include;
+		}
+
+		public string Name { get; private set; }
+		public Project ContainingProject { get { return _Project; } }
+		public string get_FileNames(short index)
+		{
+			return System.IO.Path.Combine(_Project.Folder, Solution.Local(Name));
+		}
+		public Document Document { get { return _Document; } }
+		// Opens the item's file in a text editor window.
+		public Window Open(string ViewKind)
+		{
+			if (_Document == null)
+				_Document = new Document(get_FileNames(1));
+			return new Window(_Document.Name, _Document);
+		}
+	}
+
+	[As(typeof(EnvDTE.Document))]
+	public class Document
+	{
+		private TextDocument _TextDocument;
+
+		internal Document(string fileName)
+		{
+			FullName = fileName;
+			_TextDocument = new TextDocument(fileName);
+		}
+
+		public string FullName { get; private set; }
+		public string Name { get { return System.IO.Path.GetFileName(FullName); } }
+		public object Object(string ModelKind)
+		{
+			return _TextDocument;
+		}
+	}
+
+	// The document's text; each edit is saved to its file at once, and its edit points follow the edits.
+	[As(typeof(EnvDTE.TextDocument))]
+	public class TextDocument
+	{
+		private string _FileName;
+		private ArrayList _Points = new ArrayList();
+		private TextSelection _Selection;
+
+		internal TextDocument(string fileName)
+		{
+			_FileName = fileName;
+			Text = File.ReadAllText(fileName);
+			_Selection = new TextSelection(this);
+		}
+
+		internal string Text { get; private set; }
+		internal EditPoint NewPoint(int offset)
+		{
+			EditPoint point = new EditPoint(this, offset);
+			_Points.Add(point);
+			return point;
+		}
+		internal void Replace(int start, int length, string text)
+		{
+			Text = Text.Substring(0, start) + text + Text.Substring(start + length);
+			foreach (EditPoint point in _Points)
+				if (point.Offset >= start + length)
+					point.Offset += text.Length - length;
+				else if (point.Offset > start)
+					point.Offset = start;
+			File.WriteAllText(_FileName, Text);
+		}
+		// The next match at or after the offset, or -1; whole words when asked: a match is not glued to a
+		// word character on a side where the pattern itself ends with one.
+		internal int Find(string pattern, int from, int options)
+		{
+			StringComparison comparison = (options & (int)vsFindOptions.vsFindOptionsMatchCase) != 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+			bool wholeWord = (options & (int)vsFindOptions.vsFindOptionsMatchWholeWord) != 0;
+			for (int at = Text.IndexOf(pattern, from, comparison); at >= 0; at = Text.IndexOf(pattern, at + 1, comparison))
+			{
+				int end = at + pattern.Length;
+				if (!wholeWord || ((!IsWord(pattern[0]) || at == 0 || !IsWord(Text[at - 1]))
+					&& (!IsWord(pattern[pattern.Length - 1]) || end == Text.Length || !IsWord(Text[end]))))
+					return at;
+			}
+			return -1;
+		}
+		private static bool IsWord(char c)
+		{
+			return char.IsLetterOrDigit(c) || c == '_';
+		}
+
+		public EditPoint StartPoint { get { return NewPoint(0); } }
+		public EditPoint EndPoint { get { return NewPoint(Text.Length); } }
+		public TextSelection Selection { get { return _Selection; } }
+		public bool ReplacePattern(string Pattern, string Replace, int vsFindOptionsValue, ref TextRanges Tags)
+		{
+			bool found = false;
+			for (int at = Find(Pattern, 0, vsFindOptionsValue); at >= 0; at = Find(Pattern, at + Replace.Length, vsFindOptionsValue))
+			{
+				this.Replace(at, Pattern.Length, Replace);
+				found = true;
+			}
+			return found;
+		}
+	}
+
+	[As(typeof(EnvDTE.EditPoint), typeof(EnvDTE.TextPoint))]
+	public class EditPoint
+	{
+		private TextDocument _Document;
+
+		internal EditPoint(TextDocument document, int offset)
+		{
+			_Document = document;
+			Offset = offset;
+		}
+
+		internal int Offset { get; set; }
+
+		public int AbsoluteCharOffset { get { return Offset + 1; } }
+		public EditPoint CreateEditPoint()
+		{
+			return _Document.NewPoint(Offset);
+		}
+		// Moves to the start of the next match; EndPoint is its end.
+		public bool FindPattern(string Pattern, int vsFindOptionsValue, ref EditPoint EndPoint, ref TextRanges Tags)
+		{
+			int at = _Document.Find(Pattern, Offset, vsFindOptionsValue);
+			if (at < 0)
+				return false;
+			Offset = at;
+			EndPoint = _Document.NewPoint(at + Pattern.Length);
+			return true;
+		}
+	}
+
+	[As(typeof(EnvDTE.TextSelection))]
+	public class TextSelection
+	{
+		private TextDocument _Document;
+		private EditPoint _Anchor;
+		private EditPoint _Active;
+
+		internal TextSelection(TextDocument document)
+		{
+			_Document = document;
+			_Anchor = document.NewPoint(0);
+			_Active = document.NewPoint(0);
+		}
+
+		private int Start { get { return Math.Min(_Anchor.Offset, _Active.Offset); } }
+		private int Length { get { return Math.Abs(_Anchor.Offset - _Active.Offset); } }
+
+		public string Text { get { return _Document.Text.Substring(Start, Length); } }
+		public void MoveToPoint(EditPoint Point, bool Extend)
+		{
+			_Active.Offset = Point.Offset;
+			if (!Extend)
+				_Anchor.Offset = Point.Offset;
+		}
+		// The selection, or else Count characters from the insertion point.
+		public void Delete(int Count)
+		{
+			_Document.Replace(Start, Length > 0 ? Length : Math.Min(Count, _Document.Text.Length - Start), string.Empty);
+		}
+		// The line of the insertion point, with its line break.
+		public void SelectLine()
+		{
+			string text = _Document.Text;
+			int start = _Active.Offset > 0 ? text.LastIndexOf('\n', _Active.Offset - 1) + 1 : 0;
+			int end = text.IndexOf('\n', _Active.Offset);
+			_Anchor.Offset = start;
+			_Active.Offset = end < 0 ? text.Length : end + 1;
+		}
+	}
+
+	[As(typeof(VSLangProj.VSProject))]
+	public class VSProject
+	{
+		private Project _Project;
+		private References _References;
+
+		internal VSProject(Project project)
+		{
+			_Project = project;
+			_References = new References(project);
+		}
+
+		public Project Project { get { return _Project; } }
+		public References References { get { return _References; } }
+	}
+
+	[As(typeof(VSLangProj.References))]
+	public class References : IEnumerable
+	{
+		private Project _Project;
+
+		internal References(Project project)
+		{
+			_Project = project;
+		}
+
+		private ArrayList List
+		{
+			get
+			{
+				ArrayList result = new ArrayList();
+				foreach (XmlElement item in _Project.Items("Reference"))
+					result.Add(new Reference(_Project, item));
+				return result;
+			}
+		}
+
+		public int Count { get { return List.Count; } }
+		public IEnumerator GetEnumerator()
+		{
+			return List.GetEnumerator();
+		}
+		// By its name or file name.
+		public Reference Find(string bstrIdentity)
+		{
+			string name = System.IO.Path.GetFileNameWithoutExtension(bstrIdentity);
+			foreach (Reference reference in List)
+				if (String.Compare(reference.Name, name, true) == 0)
+					return reference;
+			return null;
+		}
+		public Reference Add(string bstrPath)
+		{
+			return new Reference(_Project, _Project.AddItem("Reference", System.IO.Path.GetFileNameWithoutExtension(bstrPath)));
+		}
+	}
+
+	[As(typeof(VSLangProj.Reference))]
+	public class Reference
+	{
+		private Project _Project;
+		private XmlElement _Item;
+
+		internal Reference(Project project, XmlElement item)
+		{
+			_Project = project;
+			_Item = item;
+		}
+
+		public string Name { get { return _Item.GetAttribute("Include"); } }
+		// The project file's <Private>.
+		public bool CopyLocal
+		{
+			get { return _Item.InnerText != "False"; }
+			set { _Project.SetMetadata(_Item, "Private", value ? "True" : "False"); }
+		}
+	}
+}
