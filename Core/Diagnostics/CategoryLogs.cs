@@ -46,6 +46,7 @@ namespace DevExpress.CodeRush.Diagnostics.Wizards
 		}
 
 		public static void SendException(string message, Exception value) { _LogObject.SendException(message, value); }
+		public static void SendException(Exception value) { _LogObject.SendException(value); }
 		public static void SendWarning(string message, params object[] args) { _LogObject.SendWarning(message, args); }
 		public static void SendString(string message, string value) { _LogObject.SendString(message, value); }
 		public static void SendAssigned(string message, object value) { _LogObject.SendAssigned(message, value); }

@@ -37,8 +37,31 @@ namespace VisualStudio
 			return attribute == null ? null : attribute.Types;
 		}
 
+		// A plain enumerator of stand-in objects gives them shown as their interfaces.
+		private class Enumerator : IEnumerator
+		{
+			private IEnumerator _Items;
+
+			public Enumerator(IEnumerator items)
+			{
+				_Items = items;
+			}
+
+			public object Current { get { return Wrap(_Items.Current); } }
+			public bool MoveNext()
+			{
+				return _Items.MoveNext();
+			}
+			public void Reset()
+			{
+				_Items.Reset();
+			}
+		}
+
 		public static object Wrap(object target)
 		{
+			if (target is IEnumerator && !(target is Enumerator))
+				return new Enumerator((IEnumerator)target);
 			if (target == null || RemotingServices.IsTransparentProxy(target) || Types(target) == null)
 				return target;
 			object proxy = _Proxies[target];

@@ -10,6 +10,7 @@ namespace VisualStudio
 	public class Dte
 	{
 		private Solution _Solution = new Solution();
+		private ItemOperations _ItemOperations = new ItemOperations();
 		private CommandBars _CommandBars = new CommandBars();
 		private Commands _Commands;
 		private StatusBar _StatusBar = new StatusBar();
@@ -31,6 +32,8 @@ namespace VisualStudio
 		public string Version { get { return "8.0"; } }
 		public Window MainWindow { get { return _MainWindow; } }
 		public Solution Solution { get { return _Solution; } }
+		public ItemOperations ItemOperations { get { return _ItemOperations; } }
+		public string FullName { get { return typeof(Dte).Assembly.Location; } }
 		public Dte DTE { get { return this; } }
 
 		// Runs the wizard that the .vsz names by its ProgID (as registered by /regwizards); its Param= lines are the custom params.

@@ -3,6 +3,7 @@
 //   /command <name>   executes a command (as devenv's own switch does)
 //   /regwizards <assembly>, /unregwizards <assembly>   what regasm does for the wizard assembly
 //   /additem <project file> <item template .vsz> <item name>   Add New Item: the item's wizard on the project
+//   /newproject <CSharp|Basic> <project name> <location> <solution name>   New Project with the CodeRush project wizard
 using System;
 using System.Windows.Forms;
 using DevExpress.CodeRush.VSCore;
@@ -44,6 +45,14 @@ namespace VisualStudio
 					}
 					else if ((option == "/regwizards" || option == "/unregwizards") && i + 1 < args.Length)
 						ComRegistry.Register(args[++i], option == "/regwizards");
+					else if (option == "/newproject" && i + 4 < args.Length)
+					{
+						string kind = args[i + 1] == "Basic" ? Project.BasicKind : Project.CSharpKind;
+						object[] context = new object[] { "{0F90E1D0-4999-11D1-B6D1-00A0C90F2744}", args[i + 2], System.IO.Path.Combine(args[i + 3], args[i + 2]),
+							Solution.TemplateRoot, true, args[i + 4], false };
+						Console.WriteLine("Wizard result: " + dte.LaunchWizard(System.IO.Path.Combine(dte.Solution.get_TemplatePath(kind), "CR.CodeRushProjectWizard.vsz"), ref context));
+						i += 4;
+					}
 					else if (option == "/additem" && i + 3 < args.Length)
 					{
 						Project project = dte.Solution.AddFromFile(args[i + 1], false);
@@ -55,7 +64,7 @@ namespace VisualStudio
 				}
 				Application.Run(new WindowsOpen());
 			}
-			catch (ArgumentException e)
+			catch (Exception e) when (e is ArgumentException || e is System.Runtime.InteropServices.COMException)
 			{
 				Console.Error.WriteLine(e.Message);
 				result = 1;

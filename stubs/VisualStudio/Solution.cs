@@ -12,6 +12,7 @@ namespace VisualStudio
 	public class Solution : IEnumerable
 	{
 		private ArrayList _Projects = new ArrayList();
+		private bool _Open;
 
 		// Where this stand-in keeps its project and item templates, by language folder.
 		internal static string TemplateRoot
@@ -56,8 +57,180 @@ namespace VisualStudio
 		{
 			Project project = new Project(Local(FileName));
 			_Projects.Add(project);
+			_Open = true;
+			Saved = false;
 			return project;
 		}
+
+		// The solution's file lists its projects, by their paths relative to it.
+		private void Write()
+		{
+			using (StreamWriter writer = new StreamWriter(FileName))
+			{
+				writer.WriteLine("Microsoft Visual Studio Solution File, Format Version 9.00");
+				writer.WriteLine("# Visual Studio 2005");
+				foreach (Project project in _Projects)
+				{
+					string path = project.FullName.StartsWith(System.IO.Path.GetDirectoryName(FileName)) ? project.FullName.Substring(System.IO.Path.GetDirectoryName(FileName).Length + 1) : project.FullName;
+					writer.WriteLine("Project(\"{0}\") = \"{1}\", \"{2}\", \"{3}\"", project.Kind, project.Name, path.Replace('/', '\\'), Guid.NewGuid().ToString("B").ToUpper());
+					writer.WriteLine("EndProject");
+				}
+			}
+			Saved = true;
+		}
+
+		public bool IsOpen { get { return _Open; } }
+		public bool Saved { get; private set; } = true;
+		public string FileName { get; private set; } = string.Empty;
+		public string FullName { get { return FileName; } }
+		public void Create(string Destination, string Name)
+		{
+			Close(false);
+			_Open = true;
+			Saved = false;
+		}
+		public void SaveAs(string FileName)
+		{
+			this.FileName = Local(FileName);
+			Write();
+		}
+		public void Close(bool SaveFirst)
+		{
+			if (SaveFirst && FileName.Length > 0)
+				Write();
+			_Projects.Clear();
+			_Open = false;
+			FileName = string.Empty;
+			Saved = true;
+		}
+		public void Open(string FileName)
+		{
+			Close(false);
+			string folder = System.IO.Path.GetDirectoryName(Local(FileName));
+			foreach (string line in File.ReadAllLines(Local(FileName)))
+				if (line.StartsWith("Project("))
+					AddFromFile(System.IO.Path.Combine(folder, Local(line.Split(',')[1].Trim().Trim('"'))), false);
+			_Open = true;
+			this.FileName = Local(FileName);
+			Saved = true;
+		}
+		// The template project file, with the files it lists, copied into Destination under the project's name;
+		// Exclusive puts it in a new solution when the open one already has projects.
+		public Project AddFromTemplate(string FileName, string Destination, string ProjectName, bool Exclusive)
+		{
+			if (Exclusive && _Projects.Count > 0)
+				Create(Destination, ProjectName);
+			string template = Local(FileName);
+			Directory.CreateDirectory(Destination);
+			string projectFile = System.IO.Path.Combine(Destination, ProjectName + System.IO.Path.GetExtension(template));
+			File.Copy(template, projectFile, true);
+			Project project = AddFromFile(projectFile, false);
+			foreach (ProjectItem item in project.ProjectItems)
+				File.Copy(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(template), Local(item.Name)), item.get_FileNames(1), true);
+			if (this.FileName.Length > 0)
+				Write();
+			return project;
+		}
+	}
+
+	[As(typeof(EnvDTE.ItemOperations))]
+	public class ItemOperations
+	{
+		// Asks whether to save the open solution.
+		public vsPromptResult PromptToSave
+		{
+			get
+			{
+				switch (System.Windows.Forms.MessageBox.Show("Save changes to the open solution?", "Microsoft Visual Studio", System.Windows.Forms.MessageBoxButtons.YesNoCancel))
+				{
+					case System.Windows.Forms.DialogResult.Yes: return vsPromptResult.vsPromptResultYes;
+					case System.Windows.Forms.DialogResult.No: return vsPromptResult.vsPromptResultNo;
+					default: return vsPromptResult.vsPromptResultCancelled;
+				}
+			}
+		}
+	}
+
+	// A project's or a configuration's properties: the elements of its PropertyGroup in the project file.
+	[As(typeof(EnvDTE.Properties))]
+	public class Properties
+	{
+		private Project _Project;
+		private XmlElement _Group;
+
+		internal Properties(Project project, XmlElement group)
+		{
+			_Project = project;
+			_Group = group;
+		}
+
+		public Property Item(object index)
+		{
+			return new Property(_Project, _Group, (string)index);
+		}
+	}
+
+	[As(typeof(EnvDTE.Property))]
+	public class Property
+	{
+		private Project _Project;
+		private XmlElement _Group;
+		private string _Element;
+
+		internal Property(Project project, XmlElement group, string name)
+		{
+			_Project = project;
+			_Group = group;
+			Name = name;
+			_Element = name == "DefaultNamespace" ? "RootNamespace" : name;
+		}
+
+		public string Name { get; private set; }
+		public object Value
+		{
+			get
+			{
+				XmlNode element = _Group.SelectSingleNode(string.Format("*[local-name()='{0}']", _Element));
+				return element == null ? null : element.InnerText;
+			}
+			set
+			{
+				string text = Name == "StartAction" && value is int ? new string[] { "Project", "Program", "URL" }[(int)value] : Convert.ToString(value);
+				_Project.SetMetadata(_Group, _Element, text);
+			}
+		}
+	}
+
+	[As(typeof(EnvDTE.ConfigurationManager))]
+	public class ConfigurationManager : IEnumerable
+	{
+		private ArrayList _Configurations = new ArrayList();
+
+		internal ConfigurationManager(Project project, XmlNodeList groups)
+		{
+			foreach (XmlElement group in groups)
+				if (group.GetAttribute("Condition").IndexOf('|') >= 0)
+					_Configurations.Add(new Configuration(project, group));
+		}
+
+		public int Count { get { return _Configurations.Count; } }
+		public IEnumerator GetEnumerator()
+		{
+			return _Configurations.GetEnumerator();
+		}
+	}
+
+	[As(typeof(EnvDTE.Configuration))]
+	public class Configuration
+	{
+		internal Configuration(Project project, XmlElement group)
+		{
+			ConfigurationName = group.GetAttribute("Condition").Split('\'')[3].Split('|')[0];
+			Properties = new Properties(project, group);
+		}
+
+		public string ConfigurationName { get; private set; }
+		public Properties Properties { get; private set; }
 	}
 
 	[As(typeof(EnvDTE.Project))]
@@ -107,6 +280,8 @@ namespace VisualStudio
 		public string Kind { get { return FullName.EndsWith(".vbproj", StringComparison.OrdinalIgnoreCase) ? BasicKind : CSharpKind; } }
 		public ProjectItems ProjectItems { get { return _ProjectItems; } }
 		public object Object { get { return _VSProject; } }
+		public Properties Properties { get { return new Properties(this, (XmlElement)Items("PropertyGroup")[0]); } }
+		public ConfigurationManager ConfigurationManager { get { return new ConfigurationManager(this, Items("PropertyGroup")); } }
 		public void Save()
 		{
 			_Xml.Save(FullName);

@@ -28,7 +28,8 @@ namespace DXCore.Tests
 		public void Dispose()
 		{
 			ComRegistry.Register(WizardsAssembly, false);
-			Directory.Delete(_Root, true);
+			if (Directory.Exists(_Root))
+				Directory.Delete(_Root, true);
 		}
 
 		private VisualStudio.Project NewProject(string extension)

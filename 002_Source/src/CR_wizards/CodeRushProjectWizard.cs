@@ -63,7 +63,7 @@ namespace DevExpress.CodeRush.Wizards
 		{
 			_Language = language;
 		}
-		public void Add( string aName, Type aWizardType, object[] aCustomParams )
+		public void Add( string aName, Type aWizardType, params object[] aCustomParams )
 		{
 			_Infos.Add( aName, new WizardInfo( aName, aWizardType, aCustomParams ) );
 		}
