@@ -9,7 +9,7 @@ namespace VisualStudio
 	[As(typeof(EnvDTE80.DTE2), typeof(EnvDTE.DTE), typeof(EnvDTE._DTE))]
 	public class Dte
 	{
-		private Solution _Solution = new Solution();
+		private Solution _Solution;
 		private ItemOperations _ItemOperations = new ItemOperations();
 		private CommandBars _CommandBars = new CommandBars();
 		private Commands _Commands;
@@ -18,6 +18,7 @@ namespace VisualStudio
 
 		public Dte()
 		{
+			_Solution = new Solution(this);
 			_Commands = new Commands(this);
 			CommandBar menuBar = _CommandBars.Add("MenuBar", MSCB.MsoBarPosition.msoBarMenuBar, MSCB.MsoBarType.msoBarTypeMenuBar, true);
 			foreach (string menu in new string[] { "File", "Edit", "Tools", "Window", "Help" })

@@ -4,6 +4,8 @@
 //   /regwizards <assembly>, /unregwizards <assembly>   what regasm does for the wizard assembly
 //   /additem <project file> <item template .vsz> <item name>   Add New Item: the item's wizard on the project
 //   /newproject <CSharp|Basic> <project name> <location> <solution name>   New Project with the CodeRush project wizard
+//   /newplugin <launcher assembly>   the new plug-in launcher, handed the DTE as DXCore's "new plug-in" command does
+//   /open <solution file>   opens a solution
 using System;
 using System.Windows.Forms;
 using DevExpress.CodeRush.VSCore;
@@ -52,6 +54,17 @@ namespace VisualStudio
 							Solution.TemplateRoot, true, args[i + 4], false };
 						Console.WriteLine("Wizard result: " + dte.LaunchWizard(System.IO.Path.Combine(dte.Solution.get_TemplatePath(kind), "CR.CodeRushProjectWizard.vsz"), ref context));
 						i += 4;
+					}
+					else if (option == "/open" && i + 1 < args.Length)
+						dte.Solution.Open(args[++i]);
+					else if (option == "/newplugin" && i + 1 < args.Length)
+					{
+						foreach (Type type in System.Reflection.Assembly.LoadFrom(args[++i]).GetTypes())
+							if (typeof(DevExpress.CodeRush.Core.INewPlugInLauncher).IsAssignableFrom(type))
+								((DevExpress.CodeRush.Core.INewPlugInLauncher)Activator.CreateInstance(type)).Launch(ComProxy.Wrap(dte));
+						Console.WriteLine("Solution: {0}", dte.Solution.FileName);
+						foreach (Project project in dte.Solution)
+							Console.WriteLine("Project: {0}", project.FullName);
 					}
 					else if (option == "/additem" && i + 3 < args.Length)
 					{

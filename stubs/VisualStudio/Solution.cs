@@ -8,11 +8,18 @@ using EnvDTE;
 
 namespace VisualStudio
 {
-	[As(typeof(EnvDTE.Solution))]
-	public class Solution : IEnumerable
+	[As(typeof(EnvDTE80.Solution2), typeof(EnvDTE.Solution))]
+	public partial class Solution : IEnumerable
 	{
 		private ArrayList _Projects = new ArrayList();
 		private bool _Open;
+
+		internal Solution(Dte dte)
+		{
+			Dte = dte;
+		}
+
+		internal Dte Dte { get; private set; }
 
 		// Where this stand-in keeps its project and item templates, by language folder.
 		internal static string TemplateRoot
@@ -120,6 +127,8 @@ namespace VisualStudio
 		{
 			if (Exclusive && _Projects.Count > 0)
 				Create(Destination, ProjectName);
+			if (FileName.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
+				return AddFromZip(Local(FileName), Destination, ProjectName);
 			string template = Local(FileName);
 			Directory.CreateDirectory(Destination);
 			string projectFile = System.IO.Path.Combine(Destination, ProjectName + System.IO.Path.GetExtension(template));
@@ -130,6 +139,70 @@ namespace VisualStudio
 			if (this.FileName.Length > 0)
 				Write();
 			return project;
+		}
+	}
+
+	public partial class Solution
+	{
+		// The project template of that name for the language ("CSharp", "VisualBasic"), from the template folder.
+		public string GetProjectTemplate(string TemplateName, string Language)
+		{
+			string fileName = System.IO.Path.Combine(TemplateRoot, "ProjectTemplates", Language, TemplateName);
+			if (!File.Exists(fileName))
+				throw new FileNotFoundException(string.Format("There is no project template {0} for {1}.", TemplateName, Language), fileName);
+			return fileName;
+		}
+
+		// A zipped template (.vstemplate): its wizard, if it names one, runs first (its RunStarted may cancel with
+		// WizardCancelledException); then its project and items are unpacked into Destination with the template
+		// parameters replaced, the project file taking the project's name.
+		private Project AddFromZip(string zipFile, string destination, string projectName)
+		{
+			using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.OpenRead(zipFile))
+			{
+				XmlDocument vstemplate = new XmlDocument();
+				foreach (System.IO.Compression.ZipArchiveEntry entry in zip.Entries)
+					if (entry.Name.EndsWith(".vstemplate"))
+						using (Stream stream = entry.Open())
+							vstemplate.Load(stream);
+				Hashtable replacements = new Hashtable();
+				replacements["$projectname$"] = projectName;
+				replacements["$safeprojectname$"] = projectName.Replace(' ', '_').Replace('-', '_');
+				replacements["$guid1$"] = Guid.NewGuid().ToString("D");
+				XmlElement wizard = (XmlElement)vstemplate.SelectSingleNode("//*[local-name()='WizardExtension']");
+				if (wizard != null)
+				{
+					string assembly = wizard.SelectSingleNode("*[local-name()='Assembly']").InnerText;
+					object extension = System.Reflection.Assembly.Load(assembly).CreateInstance(wizard.SelectSingleNode("*[local-name()='FullClassName']").InnerText);
+					try
+					{
+						extension.GetType().GetMethod("RunStarted").Invoke(extension, new object[] { ComProxy.Wrap(Dte), replacements });
+					}
+					catch (System.Reflection.TargetInvocationException e)
+					{
+						throw e.InnerException;
+					}
+				}
+				Directory.CreateDirectory(destination);
+				string projectFile = null;
+				foreach (XmlElement file in vstemplate.SelectNodes("//*[local-name()='Project' or local-name()='ProjectItem']"))
+				{
+					string name = file.LocalName == "Project" ? file.GetAttribute("File") : file.InnerText;
+					string target = file.LocalName == "Project" ? projectName + System.IO.Path.GetExtension(name) : (file.GetAttribute("TargetFileName").Length > 0 ? file.GetAttribute("TargetFileName") : name);
+					string text;
+					using (StreamReader reader = new StreamReader(zip.GetEntry(name).Open()))
+						text = reader.ReadToEnd();
+					foreach (DictionaryEntry parameter in replacements)
+						text = text.Replace((string)parameter.Key, (string)parameter.Value);
+					File.WriteAllText(System.IO.Path.Combine(destination, Local(target)), text);
+					if (file.LocalName == "Project")
+						projectFile = System.IO.Path.Combine(destination, target);
+				}
+				Project project = AddFromFile(projectFile, false);
+				if (FileName.Length > 0)
+					Write();
+				return project;
+			}
 		}
 	}
 
