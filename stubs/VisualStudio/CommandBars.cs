@@ -336,7 +336,7 @@ namespace VisualStudio
 			if (Click != null)
 				Click(ComProxy.Wrap<MSCB.CommandBarButton>(this), ref cancelDefault);
 			if (!cancelDefault && Command != null)
-				Command.Run();
+				Command.Execute();
 		}
 		public void CopyFace()
 		{

@@ -11,6 +11,7 @@ namespace VisualStudio
 	{
 		private Solution _Solution;
 		private ItemOperations _ItemOperations = new ItemOperations();
+		private Windows _Windows = new Windows();
 		private CommandBars _CommandBars = new CommandBars();
 		private Commands _Commands;
 		private StatusBar _StatusBar = new StatusBar();
@@ -20,6 +21,8 @@ namespace VisualStudio
 		{
 			_Solution = new Solution(this);
 			_Commands = new Commands(this);
+			object[] contexts = new object[0];
+			_Commands.AddNamedCommand(null, "View.PropertiesWindow", "Properties Window", "Properties Window", true, 0, ref contexts, 0).Run = delegate { _Windows.Item(Windows.PropertiesKind).Activate(); };
 			CommandBar menuBar = _CommandBars.Add("MenuBar", MSCB.MsoBarPosition.msoBarMenuBar, MSCB.MsoBarType.msoBarTypeMenuBar, true);
 			foreach (string menu in new string[] { "File", "Edit", "Tools", "Window", "Help" })
 				_CommandBars.AddMenu(menuBar, menu);
@@ -34,6 +37,12 @@ namespace VisualStudio
 		public Window MainWindow { get { return _MainWindow; } }
 		public Solution Solution { get { return _Solution; } }
 		public ItemOperations ItemOperations { get { return _ItemOperations; } }
+		public Windows Windows { get { return _Windows; } }
+		// Ends this instance: its solution is closed without saving.
+		public void Quit()
+		{
+			_Solution.Close(false);
+		}
 		public string FullName { get { return typeof(Dte).Assembly.Location; } }
 		public Dte DTE { get { return this; } }
 
@@ -62,7 +71,7 @@ namespace VisualStudio
 			Command command = _Commands.Find(CommandName);
 			if (command != null)
 			{
-				command.Run();
+				command.Execute();
 				return;
 			}
 			CommandBarControl control = _CommandBars.FindControl(null, null, CommandName, null);
@@ -171,9 +180,14 @@ namespace VisualStudio
 		{
 			_Commands.Remove(this);
 		}
-		internal void Run()
+		// A built-in command's work; an add-in's command runs through its controls.
+		internal System.Action Run;
+
+		internal void Execute()
 		{
 			Runs++;
+			if (Run != null)
+				Run();
 		}
 	}
 
@@ -190,12 +204,21 @@ namespace VisualStudio
 		{
 			Document = document;
 		}
+		internal Window(string caption, string kind, object content) : this(caption)
+		{
+			ObjectKind = kind;
+			Object = content;
+		}
 
 		public string Caption { get; set; }
 		public IntPtr HWnd { get { return IntPtr.Zero; } }
 		public Document Document { get; private set; }
+		public string ObjectKind { get; private set; }
+		public object Object { get; private set; }
+		public bool Visible { get; set; }
 		public void Activate()
 		{
+			Visible = true;
 			if (Document != null)
 				Console.WriteLine("[editor] " + Document.FullName);
 		}

@@ -127,6 +127,7 @@ namespace VisualStudio
 		{
 			if (Exclusive && _Projects.Count > 0)
 				Create(Destination, ProjectName);
+			Destination = Local(Destination);
 			if (FileName.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
 				return AddFromZip(Local(FileName), Destination, ProjectName);
 			string template = Local(FileName);

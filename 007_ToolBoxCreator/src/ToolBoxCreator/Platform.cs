@@ -1,6 +1,6 @@
 namespace ToolBoxCreator
 {
-    public class Platform
+    public partial class Platform
     {
         private string platformName;
         private string toolBoxPageName;

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 namespace ToolBoxCreator
 {
-    public class ProductItem
+    public partial class ProductItem
     {
         private string assembly;
         private string componentName;

@@ -43,15 +43,15 @@ namespace ToolBoxCreator
 
 		string ControlsFilePath {
 			get {
-				return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) +
-					@"\Microsoft\VisualStudio\8.0\DataBindingSetting";
+				return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+					Path.Combine("Microsoft", "VisualStudio", "8.0", "DataBindingSetting"));
 			}
 		}
 		string ControlsFileName {
-			get { return ControlsFilePath + @"\WinFormControls.xml"; }
+			get { return Path.Combine(ControlsFilePath, "WinFormControls.xml"); }
 		}
 		string ControlsFileNameBak {
-			get { return ControlsFilePath + @"\WinFormControls.bak"; }
+			get { return Path.Combine(ControlsFilePath, "WinFormControls.bak"); }
 		}
 		DataSet fieldEditorsDataSet;
 		DataSet EditorsDataSet {
@@ -185,25 +185,7 @@ namespace ToolBoxCreator
 
 	}
 
-	[ComImport(), Guid("00000016-0000-0000-C000-000000000046"),
-	InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-	internal interface IOleMessageFilter {
-		[PreserveSig]
-		int HandleInComingCall(
-			int dwCallType,
-			IntPtr hTaskCaller,
-			int dwTickCount,
-			IntPtr lpInterfaceInfo);
-		[PreserveSig]
-		int RetryRejectedCall(
-			IntPtr hTaskCallee,
-			int dwTickCount,
-			int dwRejectType);
-		[PreserveSig]
-		int MessagePending(
-			IntPtr hTaskCallee,
-			int dwTickCount,
-			int dwPendingType);
+	internal partial interface IOleMessageFilter {
 	}
 
 }

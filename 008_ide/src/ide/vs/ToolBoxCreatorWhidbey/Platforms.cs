@@ -13,9 +13,7 @@ namespace ToolBoxCreator {
       get { return names; }
     }
   }
-  public class ProductItem {
-    private string assembly;
-    private string appName;
+  public partial class ProductItem {
 
     private ProductItem[] subProducts;
 
@@ -24,26 +22,10 @@ namespace ToolBoxCreator {
       this.appName = appName;
       this.components = components;
     }
-    public string AppName { get { return appName; } }
     public ToolBoxComponents[] Components {
       get { return components; }
     }
   }
-  public class Platform {
-    private string platformName;
-    private string toolBoxPageName;
-    private string[] productNames;
-    private string path;
-    
-    public Platform(string platformName, string toolBoxPageName, string path, string[] productNames) {
-      this.platformName = platformName;
-      this.toolBoxPageName = toolBoxPageName;
-      this.productNames = productNames;
-      this.path = path;
-    }
-    public string PlatformName { get { return platformName; } }
-    public string ToolBoxPageName { get { return toolBoxPageName; } }
-    public string[] ProductNames { get { return productNames;} }
-    public string Path { get { return path; } }
+  public partial class Platform {
   }
 }

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using EnvDTE;
 using EnvDTE80;
+using Process = System.Diagnostics.Process;
 
 namespace ToolBoxCreator {
   public class toolBoxForm : Form {
@@ -93,6 +94,7 @@ namespace ToolBoxCreator {
         }
         int[] versions = form.GetVSVersion(args);
         for(int i = 0; i < versions.Length; i++) Run(form, args, versions[i]);
+        form.RunWinFormControlsCreator(form.RemoveAction);
         form.CloseForm();
       }
       catch {}
@@ -114,6 +116,7 @@ namespace ToolBoxCreator {
       if(s1 != "") label1.Text = s1;
       if(s2 != "") label2.Text = s2;
       Refresh();
+      Application.DoEvents();
     }
     private string ShortName(string s) {
       int p = s.LastIndexOf(".") + 1;
@@ -279,7 +282,7 @@ namespace ToolBoxCreator {
       }
     }
     private bool IsNotExistVS(int version) {
-      Type t = Type.GetTypeFromProgID(VisualStudioID(version), false);
+      Type t = Type.GetType(System.Configuration.ConfigurationManager.AppSettings[VisualStudioID(version)] ?? "") ?? Type.GetTypeFromProgID(VisualStudioID(version), false);
       return t == null;
     }
     protected bool IsSilent(string[] args) {
@@ -342,7 +345,7 @@ namespace ToolBoxCreator {
     public virtual void Execute(string[] args) {
       try {
         ShowHelp(((RemoveAction)?"Removing":"Registering") + " Visual Studio " + ((vsVersion == 70)?"2002":(vsVersion == 71)?"2003":"2005") + " Toolbox icons...", "");
-        Type t  = Type.GetTypeFromProgID(VisualStudioID(vsVersion), false);
+        Type t  = Type.GetType(System.Configuration.ConfigurationManager.AppSettings[VisualStudioID(vsVersion)] ?? "") ?? Type.GetTypeFromProgID(VisualStudioID(vsVersion), false);
         if(t == null) return;
         DTE dte = Activator.CreateInstance(t) as DTE;
         MessageFilter.Register();
@@ -351,7 +354,7 @@ namespace ToolBoxCreator {
           return;
         }
 
-        string projPath = Environment.CurrentDirectory + @"\tempProj";
+        string projPath = System.IO.Path.Combine(Environment.CurrentDirectory, "tempProj");
         if(Directory.Exists(projPath))
           Directory.Delete(projPath, true);
         string template = ((Solution2)dte.Solution).GetProjectTemplate("WindowsApplication.zip", "CSharp");
@@ -492,7 +495,7 @@ namespace ToolBoxCreator {
         ShowHelp("", string.Format(" * {0} error(s) during creation", errorCount));
     }
     void GetComponents(string path, ProductItem item, ToolBoxComponents toolBox, ArrayList list) {
-      string fileName = string.Format(@"{0}\{1}.dll", path, toolBox.Assembly);
+      string fileName = System.IO.Path.Combine(path, toolBox.Assembly + ".dll");
       if(processingPlatform && this.Path.Length > 0 && !File.Exists(fileName))
         return;
       foreach(string name in toolBox.Names) {
