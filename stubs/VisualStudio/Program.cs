@@ -6,6 +6,7 @@
 //   /newproject <CSharp|Basic> <project name> <location> <solution name>   New Project with the CodeRush project wizard
 //   /newplugin <launcher assembly>   the new plug-in launcher, handed the DTE as DXCore's "new plug-in" command does
 //   /open <solution file>   opens a solution
+//   /runwizardtype <assembly> <type> <project file>   runs a custom project wizard type on the project
 using System;
 using System.Windows.Forms;
 using DevExpress.CodeRush.VSCore;
@@ -65,6 +66,14 @@ namespace VisualStudio
 						Console.WriteLine("Solution: {0}", dte.Solution.FileName);
 						foreach (Project project in dte.Solution)
 							Console.WriteLine("Project: {0}", project.FullName);
+					}
+					else if (option == "/runwizardtype" && i + 3 < args.Length)
+					{
+						object type = System.Reflection.Assembly.LoadFrom(args[i + 1]).CreateInstance(args[i + 2], false);
+						Project project = dte.Solution.AddFromFile(args[i + 3], false);
+						Console.WriteLine("Wizard result: " + DevExpress.CodeRush.Wizards.CodeRushProjectForm.Run((DevExpress.CodeRush.Wizards.BaseProjectWizardType)type, ComProxy.Wrap<EnvDTE.DTE>(dte),
+							new DevExpress.CodeRush.Wizards.Helpers.Win32Window(IntPtr.Zero), project.Kind == Project.BasicKind ? DevExpress.CodeRush.Wizards.SupportedLanguage.Basic : DevExpress.CodeRush.Wizards.SupportedLanguage.CSharp, ComProxy.Wrap<EnvDTE.Project>(project)));
+						i += 3;
 					}
 					else if (option == "/additem" && i + 3 < args.Length)
 					{

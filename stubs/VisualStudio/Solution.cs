@@ -377,8 +377,9 @@ namespace VisualStudio
 			get
 			{
 				ArrayList result = new ArrayList();
-				foreach (XmlElement item in _Project.Items("Compile"))
-					result.Add(new ProjectItem(_Project, item.GetAttribute("Include")));
+				foreach (string kind in new string[] { "Compile", "None" })
+					foreach (XmlElement item in _Project.Items(kind))
+						result.Add(new ProjectItem(_Project, item.GetAttribute("Include")));
 				return result;
 			}
 		}
@@ -400,7 +401,7 @@ namespace VisualStudio
 		public ProjectItem AddFromTemplate(string FileName, string Name)
 		{
 			File.Copy(Solution.Local(FileName), System.IO.Path.Combine(_Project.Folder, Name), true);
-			_Project.AddItem("Compile", Name);
+			_Project.AddItem(Name.EndsWith(".cs") || Name.EndsWith(".vb") ? "Compile" : "None", Name);
 			return new ProjectItem(_Project, Name);
 		}
 	}
@@ -631,10 +632,15 @@ namespace VisualStudio
 		{
 			return List.GetEnumerator();
 		}
+		private static string AssemblyName(string file)
+		{
+			string name = System.IO.Path.GetFileName(file);
+			return name.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) || name.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) ? name.Substring(0, name.Length - 4) : name;
+		}
 		// By its name or file name.
 		public Reference Find(string bstrIdentity)
 		{
-			string name = System.IO.Path.GetFileNameWithoutExtension(bstrIdentity);
+			string name = AssemblyName(bstrIdentity);
 			foreach (Reference reference in List)
 				if (String.Compare(reference.Name, name, true) == 0)
 					return reference;
@@ -642,7 +648,7 @@ namespace VisualStudio
 		}
 		public Reference Add(string bstrPath)
 		{
-			return new Reference(_Project, _Project.AddItem("Reference", System.IO.Path.GetFileNameWithoutExtension(bstrPath)));
+			return new Reference(_Project, _Project.AddItem("Reference", AssemblyName(bstrPath)));
 		}
 	}
 

@@ -9,6 +9,7 @@ namespace DevExpress.CodeRush.Wizards
 {
 	// The CodeRush project wizard: the project's name (asked for when it is not known), then its pages, with
 	// Back, Next, Finish and Cancel. Finish gives the manifest of the items the new project gets.
+	// It also runs an author's project wizard type: the type's pages, then its Execute on the project.
 	[ComVisible(false)]
 	public class CodeRushProjectForm : System.Windows.Forms.Form
 	{
@@ -39,6 +40,42 @@ namespace DevExpress.CodeRush.Wizards
 			edtProjectName.Visible = aAskProjectName;
 			_Pages = new WizardPage[] { new SetupOptionsPage(this) };
 			ShowPage(0);
+		}
+
+		// An author's page; moving on from it asks its Validate.
+		private class TypePage : WizardPage
+		{
+			private BaseProjectWizardPage _Page;
+
+			public TypePage(CodeRushProjectForm aForm, BaseProjectWizardPage aPage) : base(aForm)
+			{
+				_Page = aPage;
+				Text = aPage.Caption;
+				aPage.Dock = DockStyle.Fill;
+				Controls.Add(aPage);
+			}
+
+			public bool CanLeave()
+			{
+				return _Page.Validate();
+			}
+		}
+
+		private CodeRushProjectForm(BaseProjectWizardType aType)
+		{
+			InitializeComponent();
+			Text = aType.Description;
+			lblProjectName.Visible = false;
+			edtProjectName.Visible = false;
+			_Pages = new WizardPage[aType.WizardPageCount];
+			for (int i = 0; i < _Pages.Length; i++)
+				_Pages[i] = new TypePage(this, aType.GetWizardPage(i));
+			ShowPage(0);
+		}
+
+		private bool CanLeave()
+		{
+			return !(Page is TypePage) || ((TypePage)Page).CanLeave();
 		}
 
 		private SimpleButton AddButton(string aText, int aRight)
@@ -138,16 +175,22 @@ namespace DevExpress.CodeRush.Wizards
 		}
 		private void btnBack_Click(object aSender, EventArgs ea)
 		{
+			if (!CanLeave())
+				return;
 			Page.BackClicked();
 			ShowPage(_PageIndex - Page.BackPageOffset);
 		}
 		private void btnNext_Click(object aSender, EventArgs ea)
 		{
+			if (!CanLeave())
+				return;
 			Page.NextClicked();
 			ShowPage(_PageIndex + Page.NextPageOffset);
 		}
 		private void btnFinish_Click(object aSender, EventArgs ea)
 		{
+			if (!CanLeave())
+				return;
 			Page.FinishClicked();
 			DialogResult = DialogResult.OK;
 		}
@@ -162,7 +205,7 @@ namespace DevExpress.CodeRush.Wizards
 				return;
 			btnBack.Enabled = _PageIndex > 0 && Page.IsBackEnabled;
 			btnNext.Enabled = _PageIndex < _Pages.Length - 1 && Page.IsNextEnabled;
-			btnFinish.Enabled = ProjectNameDefined && Page.IsFinishEnabled;
+			btnFinish.Enabled = (_Manifest == null || ProjectNameDefined) && Page.IsFinishEnabled;
 			btnCancel.Enabled = Page.IsCancelEnabled;
 			switch (Page.AcceptButton)
 			{
@@ -196,6 +239,15 @@ namespace DevExpress.CodeRush.Wizards
 				aProjectName = lForm.ProjectName;
 				return lForm.Manifest;
 			}
+		}
+		// Runs the wizard type on the project: its pages, if it has any, then its Execute.
+		public static WizardResult Run(BaseProjectWizardType aType, EnvDTE.DTE aApplicationObject, IWin32Window aOwner, SupportedLanguage aLanguage, EnvDTE.Project aProject)
+		{
+			if (aType.WizardPageCount > 0)
+				using (CodeRushProjectForm lForm = new CodeRushProjectForm(aType))
+					if (lForm.ShowDialog(aOwner) != DialogResult.OK)
+						return WizardResult.Cancelled;
+			return aType.Execute(new WizardContext(aApplicationObject, aOwner, aLanguage, aProject));
 		}
 		public static ProjectManifest GetManifest(IWin32Window aOwner, string aProjectName, string aLanguage)
 		{
