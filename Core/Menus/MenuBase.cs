@@ -98,7 +98,8 @@ namespace DevExpress.CodeRush.Menus
 		}
 	}
 
-	public abstract class MenuBar : IMenuContainer, IDisposable
+	// A bar or control of the menus: kept by the menu manager from its initialisation until it is disposed.
+	public abstract class MenuObject : IDisposable
 	{
 		protected void Initialize()
 		{
@@ -113,7 +114,10 @@ namespace DevExpress.CodeRush.Menus
 		{
 			Dispose(true);
 		}
+	}
 
+	public abstract class MenuBar : MenuObject, IMenuContainer
+	{
 		public abstract void Delete();
 		public abstract void Reset();
 		public abstract void ShowPopup(int x, int y);
@@ -163,22 +167,8 @@ namespace DevExpress.CodeRush.Menus
 		public bool IsEmpty { get { return Count == 0; } }
 	}
 
-	public abstract class MenuControl : IMenuControl, IDisposable
+	public abstract class MenuControl : MenuObject, IMenuControl
 	{
-		protected void Initialize()
-		{
-			Manager.Menus.AddObject(this);
-		}
-		protected virtual void Dispose(bool disposing)
-		{
-			if (Manager.Menus != null)
-				Manager.Menus.RemoveObject(this);
-		}
-		public void Dispose()
-		{
-			Dispose(true);
-		}
-
 		public abstract void CopyTo(MenuBar bar, int index);
 		public abstract void Delete();
 		public abstract void Execute();
