@@ -11,26 +11,8 @@ using Xunit;
 namespace DXCore.Tests
 {
 	// The CodeRush project wizard, run by the Visual Studio stand-in as its New Project dialog does.
-	public class ProjectWizardTests : IDisposable
+	public class ProjectWizardTests : RegisteredWizards
 	{
-		private static readonly string WizardsAssembly = typeof(CodeRushProjectWizard).Assembly.Location;
-		private string _Root = Path.Combine(Path.GetTempPath(), "dxcore-projects-" + Guid.NewGuid().ToString("N"));
-		private Dte _Dte = new Dte();
-
-		public ProjectWizardTests()
-		{
-			Environment.SetEnvironmentVariable(CodeRushPaths.InstallPathVariable, AppDomain.CurrentDomain.BaseDirectory);
-			Environment.SetEnvironmentVariable(CodeRushPaths.SettingsPathVariable, Path.Combine(_Root, "settings"));
-			ComRegistry.Register(WizardsAssembly, true);
-		}
-
-		public void Dispose()
-		{
-			ComRegistry.Register(WizardsAssembly, false);
-			if (Directory.Exists(_Root))
-				Directory.Delete(_Root, true);
-		}
-
 		private wizardResult NewProject(string kind, string name)
 		{
 			object[] context = new object[] { "{0F90E1D0-4999-11D1-B6D1-00A0C90F2744}", name, Path.Combine(_Root, name),

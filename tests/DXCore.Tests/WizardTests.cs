@@ -11,14 +11,14 @@ using Xunit;
 
 namespace DXCore.Tests
 {
-	// The item wizards, registered as regasm registers them and run by the Visual Studio stand-in on a project.
-	public class WizardTests : IDisposable
+	// Wizards registered as regasm registers them, with DXCore installed in the test folder and settings of their own.
+	public class RegisteredWizards : IDisposable
 	{
-		private static readonly string WizardsAssembly = typeof(StandardPlugInItemWizard).Assembly.Location;
-		private string _Root = Path.Combine(Path.GetTempPath(), "dxcore-wizards-" + Guid.NewGuid().ToString("N"));
-		private Dte _Dte = new Dte();
+		protected static readonly string WizardsAssembly = typeof(StandardPlugInItemWizard).Assembly.Location;
+		protected string _Root = Path.Combine(Path.GetTempPath(), "dxcore-wizards-" + Guid.NewGuid().ToString("N"));
+		protected Dte _Dte = new Dte();
 
-		public WizardTests()
+		public RegisteredWizards()
 		{
 			Environment.SetEnvironmentVariable(CodeRushPaths.InstallPathVariable, AppDomain.CurrentDomain.BaseDirectory);
 			Environment.SetEnvironmentVariable(CodeRushPaths.SettingsPathVariable, Path.Combine(_Root, "settings"));
@@ -31,7 +31,11 @@ namespace DXCore.Tests
 			if (Directory.Exists(_Root))
 				Directory.Delete(_Root, true);
 		}
+	}
 
+	// The item wizards, registered as regasm registers them and run by the Visual Studio stand-in on a project.
+	public class WizardTests : RegisteredWizards
+	{
 		private VisualStudio.Project NewProject(string extension)
 		{
 			string fileName = Path.Combine(_Root, "MyPlugIn", "MyPlugIn" + extension);
