@@ -51,20 +51,17 @@ namespace DevExpress.CodeRush.Menus
             for (int i = 1; i <= bars.Count; i++)
             {
                 Microsoft.VisualStudio.CommandBars.CommandBarControl cntrl = bars[i];
-                if ((type == ControlType.Any) || (cntrl.Type == EnumConverter.ToMsoControlType(type)))
+                if (((type == ControlType.Any) || (cntrl.Type == EnumConverter.ToMsoControlType(type))) && (cntrl.Caption == caption))
                 {
-                    if (cntrl.Caption == caption)
-                    {
-                        res = Manager.Menus.GetControl(cntrl);
-                        break;
-                    }
+                    res = Manager.Menus.GetControl(cntrl);
+                    break;
+                }
 
-                    if (recursive && (cntrl is Microsoft.VisualStudio.CommandBars.CommandBarPopup))
-                    {
-                        res = FindByCaption((cntrl as Microsoft.VisualStudio.CommandBars.CommandBarPopup).CommandBar, type, caption, recursive);
-                        if (res != null)
-                            break;
-                    }
+                if (recursive && (cntrl is Microsoft.VisualStudio.CommandBars.CommandBarPopup))
+                {
+                    res = FindByCaption((cntrl as Microsoft.VisualStudio.CommandBars.CommandBarPopup).CommandBar, type, caption, recursive);
+                    if (res != null)
+                        break;
                 }
             }
             return res;
