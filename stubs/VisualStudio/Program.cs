@@ -4,7 +4,6 @@
 //   /regwizards <assembly>, /unregwizards <assembly>   what regasm does for the wizard assembly
 //   /additem <project file> <item template .vsz> <item name>   Add New Item: the item's wizard on the project
 //   /newproject <CSharp|Basic> <project name> <location> <solution name>   New Project with the CodeRush project wizard
-//   /newplugin <launcher assembly>   the new plug-in launcher, handed the DTE as DXCore's "new plug-in" command does
 //   /open <solution file>   opens a solution
 //   /runwizardtype <assembly> <type> <project file>   runs a custom project wizard type on the project
 using System;
@@ -58,15 +57,6 @@ namespace VisualStudio
 					}
 					else if (option == "/open" && i + 1 < args.Length)
 						dte.Solution.Open(args[++i]);
-					else if (option == "/newplugin" && i + 1 < args.Length)
-					{
-						foreach (Type type in System.Reflection.Assembly.LoadFrom(args[++i]).GetTypes())
-							if (typeof(DevExpress.CodeRush.Core.INewPlugInLauncher).IsAssignableFrom(type))
-								((DevExpress.CodeRush.Core.INewPlugInLauncher)Activator.CreateInstance(type)).Launch(ComProxy.Wrap(dte));
-						Console.WriteLine("Solution: {0}", dte.Solution.FileName);
-						foreach (Project project in dte.Solution)
-							Console.WriteLine("Project: {0}", project.FullName);
-					}
 					else if (option == "/runwizardtype" && i + 3 < args.Length)
 					{
 						object type = System.Reflection.Assembly.LoadFrom(args[i + 1]).CreateInstance(args[i + 2], false);

@@ -3,8 +3,7 @@ using System.Collections;
 using System.IO;
 using System.IO.Compression;
 using System.Windows.Forms;
-using DevExpress.CodeRush.Core;
-using DevExpress.ZenmeRix.Wizards80;
+using DevExpress.CodeRush.VSCore;
 using Microsoft.VisualStudio.TemplateWizard;
 using VisualStudio;
 using Xunit;
@@ -20,14 +19,23 @@ namespace DXCore.Tests
 		}
 	}
 
-	// The new plug-in launcher, handed the DTE of the Visual Studio stand-in as DXCore's "new plug-in" command does.
+	// The new plug-in launcher, started by DXCore's New Plug-in action in the Visual Studio stand-in.
 	public class LauncherTests : IDisposable
 	{
 		private string _Root = Path.Combine(Path.GetTempPath(), "dxcore-launcher-" + Guid.NewGuid().ToString("N"));
 		private Dte _Dte = new Dte();
+		private InstalledPlugIns _Install = new InstalledPlugIns(new string[0]);
+		private Connect _DXCore = new Connect();
+
+		public LauncherTests()
+		{
+			_DXCore.OnConnection(ComProxy.Wrap<EnvDTE.DTE>(_Dte));
+		}
 
 		public void Dispose()
 		{
+			_DXCore.OnDisconnection();
+			_Install.Dispose();
 			if (Directory.Exists(_Root))
 				Directory.Delete(_Root, true);
 		}
@@ -43,7 +51,7 @@ namespace DXCore.Tests
 				Dialogs.Find<RadioButton>(form, delegate(RadioButton radio) { return radio.Text == (newSolution ? "Create &new solution" : "&Add to the open solution"); }).Checked = true;
 				Dialogs.Click(form, ok);
 			});
-			((INewPlugInLauncher)new NewPlugInLauncher()).Launch(ComProxy.Wrap(_Dte));
+			_Dte.ExecuteCommand("NewPlugIn", "");
 		}
 		private string OpenSolution()
 		{

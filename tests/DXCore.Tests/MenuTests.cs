@@ -72,6 +72,7 @@ namespace DXCore.Tests
 			Assert.Same(popup, bar.FindByCaption(ControlType.Popup, "More"));
 			Assert.Null(bar.FindByCaption("Nested"));
 			Assert.Same(nested, bar.FindByCaption("Nested", true));
+			Assert.Same(nested, bar.FindByCaption(ControlType.Button, "Nested", true));
 			Assert.Null(bar.Find("nested"));
 			Assert.Same(nested, bar.Find("nested", true));
 			Assert.Same(bar, first.Parent);
@@ -148,7 +149,7 @@ namespace DXCore.Tests
 	public class StartTests
 	{
 		// As devenv.exe runs DXCore: a plug-in that loads on demand is profiled at the first start; at the
-		// next start its action is a proxy in the Tools menu until the command runs it, which loads the plug-in.
+		// next start its action is a proxy in DXCore's DevExpress menu (beside DXCore's own actions) until the command runs it, which loads the plug-in.
 		[Fact]
 		public void DXCoreStartsInTheIDEAndLoadsAPlugInWhenItsMenuCommandRuns()
 		{
@@ -164,7 +165,11 @@ namespace DXCore.Tests
 				try
 				{
 					Assert.True(CodeRush.Command.IsProxy("TestPlugIn.Demand.Action"));
-					Assert.Equal("Run TestPlugIn.Demand", Manager.Menus.Bars["Tools"].Find("TestPlugIn.Demand.Action").Caption);
+					MenuBar devExpress = Manager.Menus.GetMenuBarFinder()[VsCommonBar.DevExpress];
+					Assert.Same(devExpress, Manager.Menus.Bars["DevExpress"]);
+					Assert.Equal("DXCore &Options...", devExpress.Find("Options").Caption);
+					Assert.Equal("&New Plug-in...", devExpress.Find("NewPlugIn").Caption);
+					Assert.Equal("Run TestPlugIn.Demand", devExpress.Find("TestPlugIn.Demand.Action").Caption);
 					dte.ExecuteCommand("TestPlugIn.Demand.Action", "");
 					Assert.False(CodeRush.Command.IsProxy("TestPlugIn.Demand.Action"));
 					Assert.Equal("TestPlugIn.Demand.Action executed", DevExpress.CodeRush.Diagnostics.MasterLog.Items[DevExpress.CodeRush.Diagnostics.MasterLog.Items.Count - 1].Message);

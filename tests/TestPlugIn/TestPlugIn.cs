@@ -58,7 +58,7 @@ namespace TestPlugIns.StartUp
 			((ISupportInitialize)this).BeginInit();
 			action.ActionName = Kind + ".Action";
 			action.ButtonText = "Run " + Kind;
-			action.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.ToolsMenu;
+			action.CommonMenu = DevExpress.CodeRush.Menus.VsCommonBar.DevExpress;
 			action.RegisterInVS = true;
 			action.Execute += delegate(ExecuteEventArgs ea)
 			{

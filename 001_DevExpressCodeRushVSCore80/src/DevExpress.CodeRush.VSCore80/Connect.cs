@@ -19,16 +19,24 @@ namespace DevExpress.CodeRush.VSCore
             _Menus.Start(application);
             IntPtr mainWindow = application.MainWindow.HWnd;
             Core.CodeRush.IDE = mainWindow == IntPtr.Zero ? null : new IdeWindow(mainWindow);
-            Core.Action options = new Core.Action();
-            options.ActionName = "Options";
-            options.ButtonText = "DXCore &Options...";
-            options.CommonMenu = VsCommonBar.ToolsMenu;
-            options.RegisterInVS = true;
-            options.Execute += delegate { Core.OptionsDialog.ShowOptions(); };
-            Core.CodeRush.Command.Register(options);
+            _Menus.GetMenuBarFinder()[VsCommonBar.MainMenu].AddPopup().Caption = Manager.DevExpressMenuName;
+            RegisterAction("Options", "DXCore &Options...", delegate { Core.OptionsDialog.ShowOptions(); });
+            RegisterAction("NewPlugIn", "&New Plug-in...", delegate { Core.NewPlugIn.Launch(application); });
             _Loader = new LoaderEngine(new StatusBarFeedback(application.StatusBar));
             Core.CodeRush.Loader = _Loader;
             _Loader.StartUp();
+        }
+
+        // An action of DXCore's own, in its DevExpress menu.
+        private static void RegisterAction(string name, string buttonText, Core.CommandExecuteEventHandler execute)
+        {
+            Core.Action action = new Core.Action();
+            action.ActionName = name;
+            action.ButtonText = buttonText;
+            action.CommonMenu = VsCommonBar.DevExpress;
+            action.RegisterInVS = true;
+            action.Execute += execute;
+            Core.CodeRush.Command.Register(action);
         }
 
         public void OnDisconnection()
