@@ -270,7 +270,7 @@ namespace ToolBoxCreator {
     private bool IsOpenVS() {
       Process[] processes = Process.GetProcesses();
       foreach(Process proc in processes) {
-        if(proc.ProcessName == "devenv") return true;
+        try { if(proc.ProcessName == "devenv") return true; } catch {}
       }
       return false;
     }
