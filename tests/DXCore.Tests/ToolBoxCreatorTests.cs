@@ -53,6 +53,28 @@ namespace DXCore.Tests
 		{
 			return ((Label)typeof(toolBoxForm).GetField("label2", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Text;
 		}
+		// Runs Main and returns the help text last seen on its form while the form was up.
+		private static string HelpShownBy(params string[] args)
+		{
+			string help = null;
+			bool done = false;
+			System.Threading.Thread watcher = new System.Threading.Thread(delegate()
+			{
+				for (; !done; System.Threading.Thread.Sleep(20))
+					try
+					{
+						foreach (object form in new ArrayList(Application.OpenForms))
+							if (form is toolBoxForm)
+								help = Help((toolBoxForm)form);
+					}
+					catch (Exception) { }
+			});
+			watcher.Start();
+			Run(args);
+			done = true;
+			watcher.Join();
+			return help;
+		}
 		private string DataBindingList()
 		{
 			return File.ReadAllText(Path.Combine(_Root, "Microsoft", "VisualStudio", "8.0", "DataBindingSetting", "WinFormControls.xml"));
@@ -90,22 +112,9 @@ namespace DXCore.Tests
 		[Fact]
 		public void EmptyOrWrongArgumentsShowTheHelpAndShowAppsListsTheProducts()
 		{
-			foreach (string[] args in new string[][] { new string[0], new string[] { "/APP:XtraGrid" } })
-			{
-				toolBoxForm form = new toolBoxForm(args);
-				Call(form, "ParseArgs", new object[] { args });
-				if (form.AppNames.Count == 0)
-					Call(form, "PrintHelp", 0);
-				else
-				{
-					Assert.False((bool)Call(form, "CheckApp", form.AppNames));
-					Call(form, "PrintHelp", 1);
-				}
-				Assert.Equal(args.Length == 0 ? "Command line arguments is empty..." : "Wrong ProductName!", Help(form));
-			}
-			toolBoxForm apps = new toolBoxForm(new string[] { "/SHOWAPPS" });
-			Call(apps, "PrintApps");
-			Assert.Equal("   CodeRush\r\n", Help(apps));
+			Assert.Equal("Command line arguments is empty...", HelpShownBy());
+			Assert.Equal("Wrong ProductName!", HelpShownBy("/APP:XtraGrid"));
+			Assert.Equal("   CodeRush\r\n", HelpShownBy("/SHOWAPPS"));
 		}
 
 		[Fact]
