@@ -137,6 +137,19 @@ namespace DXCore.Tests
 		}
 
 		[Fact]
+		public void WhenOnlyDXPlugInsMayLoadTheMessageLogStillOpens()
+		{
+			_DXCore.OnDisconnection();
+			using (DecoupledStorage storage = new DecoupledStorage("Loader", "Options"))
+				storage.WriteBoolean("Overrides", "LoadDXPlugInsOnly", true);
+			_Dte = new Dte();
+			_DXCore.OnConnection(ComProxy.Wrap<EnvDTE.DTE>(_Dte));
+			Assert.True(((ILoaderEngine)CodeRush.Loader).LoadDXPlugInsOnly);
+			_Dte.ExecuteCommand("ShowMessageLog", "");
+			Assert.Equal("Messages", Frame.Text);
+		}
+
+		[Fact]
 		public void TheOptionsPageKeepsMaxEntriesAndTheLogFollowsIt()
 		{
 			using (OptionsDialog dialog = new OptionsDialog())
