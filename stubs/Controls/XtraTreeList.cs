@@ -203,6 +203,7 @@ namespace DevExpress.CodeRush.Controls.XtraTreeList
 		public TreeList()
 		{
 			HideSelection = false;
+			DrawMode = TreeViewDrawMode.OwnerDrawAll;
 		}
 
 		public TreeListColumns Columns { get; } = new TreeListColumns();
@@ -230,11 +231,8 @@ namespace DevExpress.CodeRush.Controls.XtraTreeList
 		public event FocusedNodeChangedEventHandler FocusedNodeChanged;
 		public event EventHandler NodesReloaded;
 		public event GetCustomNodeCellStyleEventHandler GetCustomNodeCellStyle;
-#pragma warning disable 67
-		// The nodes are drawn by the TreeView: these are not raised.
 		public event CustomDrawNodeButtonEventHandler CustomDrawNodeButton;
 		public event CustomDrawNodeCellEventHandler CustomDrawNodeCell;
-#pragma warning restore 67
 
 		public object DataSource
 		{
@@ -387,27 +385,25 @@ namespace DevExpress.CodeRush.Controls.XtraTreeList
 			}
 		}
 
-		// Text from the first visible column, image from ImageIndex, colours from GetCustomNodeCellStyle.
+		// Text from the first visible column, image from ImageIndex.
 		private void Decorate(TreeListNode node)
 		{
-			TreeListColumn textColumn = null;
-			foreach (TreeListColumn column in Columns)
-				if (column.VisibleIndex >= 0 && (textColumn == null || column.VisibleIndex < textColumn.VisibleIndex))
-					textColumn = column;
-			node.Text = textColumn == null ? Convert.ToString(node.Row) : node.GetDisplayText(textColumn.FieldName);
+			List<TreeListColumn> visible = VisibleColumns();
+			node.Text = visible.Count == 0 ? Convert.ToString(node.Row) : node.GetDisplayText(visible[0].FieldName);
 			object image = node.GetValue("ImageIndex");
 			if (image is int)
 				node.ImageIndex = node.SelectedImageIndex = (int)image;
-			if (GetCustomNodeCellStyle != null)
-			{
-				GetCustomNodeCellStyleEventArgs e = new GetCustomNodeCellStyleEventArgs(node, new ViewStyle("", null));
-				GetCustomNodeCellStyle(this, e);
-				if (e.Style != null)
-				{
-					node.BackColor = e.Style.BackColor;
-					node.ForeColor = e.Style.ForeColor;
-				}
-			}
+		}
+
+		// The visible columns in VisibleIndex order.
+		private List<TreeListColumn> VisibleColumns()
+		{
+			List<TreeListColumn> result = new List<TreeListColumn>();
+			foreach (TreeListColumn column in Columns)
+				if (column.VisibleIndex >= 0)
+					result.Add(column);
+			result.Sort(delegate(TreeListColumn a, TreeListColumn b) { return a.VisibleIndex.CompareTo(b.VisibleIndex); });
+			return result;
 		}
 
 		public void ClearNodes()
@@ -423,6 +419,48 @@ namespace DevExpress.CodeRush.Controls.XtraTreeList
 				_Reloading = false;
 			}
 			ChangeFocus(null);
+		}
+		#endregion
+
+		#region Drawing
+		// A row: its expand button, its image, then its visible columns side by side, their widths stretched to the
+		// tree's width (the first cell starts after the indent), each in the style from GetCustomNodeCellStyle.
+		protected override void OnDrawNode(DrawTreeNodeEventArgs e)
+		{
+			TreeListNode node = (TreeListNode)e.Node;
+			GetCustomNodeCellStyleEventArgs styleArgs = new GetCustomNodeCellStyleEventArgs(node, new ViewStyle("", null) { Font = Font });
+			if (GetCustomNodeCellStyle != null)
+				GetCustomNodeCellStyle(this, styleArgs);
+			e.Graphics.FillRectangle(SystemBrushes.Window, 0, e.Bounds.Y, ClientSize.Width, e.Bounds.Height);
+			if (node.Nodes.Count > 0)
+			{
+				CustomDrawNodeButtonEventArgs button = new CustomDrawNodeButtonEventArgs(e.Graphics,
+					new Rectangle(node.Level * Indent + Indent / 2 - 5, e.Bounds.Y + e.Bounds.Height / 2 - 5, 10, 10), node.IsExpanded);
+				if (CustomDrawNodeButton != null)
+					CustomDrawNodeButton(this, button);
+				if (!button.Handled)
+					e.Graphics.DrawString(node.IsExpanded ? "-" : "+", Font, SystemBrushes.WindowText, button.Bounds);
+			}
+			if (ImageList != null && node.ImageIndex >= 0 && node.ImageIndex < ImageList.Images.Count)
+				ImageList.Draw(e.Graphics, node.Bounds.X - ImageList.ImageSize.Width - 3, e.Bounds.Y, node.ImageIndex);
+			List<TreeListColumn> visible = VisibleColumns();
+			int totalWidth = 0, widths = 0;
+			foreach (TreeListColumn column in visible)
+				totalWidth += column.Width;
+			foreach (TreeListColumn column in visible)
+			{
+				int left = Math.Max(node.Bounds.X, widths * ClientSize.Width / totalWidth);
+				widths += column.Width;
+				CustomDrawNodeCellEventArgs cell = new CustomDrawNodeCellEventArgs(e.Graphics, Rectangle.FromLTRB(left, e.Bounds.Y,
+					widths * ClientSize.Width / totalWidth, e.Bounds.Bottom), node, column, styleArgs.Style, node == _Focused);
+				if (CustomDrawNodeCell != null)
+					CustomDrawNodeCell(this, cell);
+				if (!cell.Handled)
+				{
+					e.Graphics.FillRectangle(cell.Style.BackBrush, cell.Bounds);
+					e.Graphics.DrawString(node.GetDisplayText(column.FieldName), cell.Style.Font, cell.Style.ForeBrush, cell.Bounds, cell.Style.StrFormat);
+				}
+			}
 		}
 		#endregion
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -134,6 +135,29 @@ namespace DXCore.Tests
 			Assert.True(Field<BarButtonItem>("cmdWordWrap").Down, "word wrap kept");
 			Assert.True(Field<BarButtonItem>("cmdDataViewOnBottom").Down, "bottom kept");
 			Assert.False(Field<BarButtonItem>("cmdDataViewDontDisplay").Down);
+		}
+
+		[Fact]
+		public void TheMessagesWindowDrawsMessageAndTimeStampInTheCategorysColour()
+		{
+			_Dte.ExecuteCommand("ShowMessageLog", "");
+			TreeList tree = Field<TreeList>("tlLogItems");
+			Click("cmdClearLog");
+			TestLog.SendMsg("Drawn");
+			Dictionary<string, Rectangle> cells = new Dictionary<string, Rectangle>();
+			tree.CustomDrawNodeCell += delegate(object sender, CustomDrawNodeCellEventArgs e) { if (e.Handled) cells[e.Column.FieldName] = e.Bounds; };
+			Bitmap bitmap = new Bitmap(tree.Width, tree.Height);
+			tree.DrawToBitmap(bitmap, tree.ClientRectangle);
+
+			Assert.Equal(new string[] { "Message", "TimeStamp" }, cells.Keys);
+			Rectangle time = cells["TimeStamp"];
+			Assert.True(time.Left >= cells["Message"].Right, "side by side");
+			Assert.Equal(Color.LightYellow.ToArgb(), bitmap.GetPixel(time.Right - 3, time.Top + 3).ToArgb());
+			int ink = 0;
+			for (int x = time.Left + 2; x < time.Right - 2; x++)
+				if (bitmap.GetPixel(x, time.Top + time.Height / 2).GetBrightness() < 0.5)
+					ink++;
+			Assert.True(ink > 0, "time stamp drawn");
 		}
 
 		[Fact]
