@@ -121,6 +121,20 @@ namespace DXCore.Tests
 		}
 
 		[Fact]
+		public void CancelInTheToolWindowFormAddsNoItem()
+		{
+			VisualStudio.Project project = NewProject(".csproj");
+			Dialogs.Answer("New Tool Window", delegate(Form form)
+			{
+				Dialogs.Find<TextEdit>(form, delegate(TextEdit edit) { return true; }).Text = "Plug-in Explorer";
+				Dialogs.Click(form, "&Cancel");
+			});
+			Assert.Equal(wizardResult.wizardResultCancel, AddNewItem(project, "CR.ToolWindowItemWizard.vsz", "TW.cs"));
+			Assert.Null(Item(project, "TW.cs"));
+			Assert.Equal(0, project.ProjectItems.Count);
+		}
+
+		[Fact]
 		public void TheOptionsPageWizardListsTheRegisteredCategoriesAndCancelsCleanly()
 		{
 			CodeRush.Options.Register("Diagnostics", "Message Log", UserLevel.Expert);

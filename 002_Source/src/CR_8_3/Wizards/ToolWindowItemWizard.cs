@@ -71,8 +71,8 @@ namespace DevExpress.CodeRush.Wizards
 				vTitle = (string)aCustomParams[0];
 				vHandleEvents = Convert.ToBoolean((string)aCustomParams[1]);
 			}
-			else
-				ToolWindowItemForm.GetInfo(Owner, out vTitle, out vHandleEvents);			
+			else if (!ToolWindowItemForm.GetInfo(Owner, out vTitle, out vHandleEvents))
+				return wizardResult.wizardResultCancel;			
 			
 			string vTemplatePath = System.IO.Path.Combine(TemplatePath, "ToolWindow" + CodeFileExtension);
     	
