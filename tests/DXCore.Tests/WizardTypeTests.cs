@@ -29,9 +29,17 @@ namespace DXCore.Tests
 			Directory.Delete(_Root, true);
 		}
 
-		private WizardResult Run()
+		// The example with a second page that also asks for an author.
+		private class TwoPageType : ReadMeWizardType
 		{
-			return CodeRushProjectForm.Run(new ReadMeWizardType(), ComProxy.Wrap<EnvDTE.DTE>(_Dte), new Win32Window(IntPtr.Zero),
+			private AuthorPage _Second = new AuthorPage();
+			protected override int WizardPageCount { get { return 2; } }
+			protected override BaseProjectWizardPage GetWizardPage(int index) { return index == 0 ? base.GetWizardPage(0) : _Second; }
+		}
+
+		private WizardResult Run(BaseProjectWizardType type)
+		{
+			return CodeRushProjectForm.Run(type, ComProxy.Wrap<EnvDTE.DTE>(_Dte), new Win32Window(IntPtr.Zero),
 				SupportedLanguage.CSharp, ComProxy.Wrap<EnvDTE.Project>(_Project));
 		}
 
@@ -46,17 +54,36 @@ namespace DXCore.Tests
 				Dialogs.Find<TextBox>(form, delegate(TextBox box) { return box.Name == "Author"; }).Text = "Jane";
 				Dialogs.Click(form, "&Finish");
 			});
-			Assert.Equal(WizardResult.Succeeded, Run());
+			Assert.Equal(WizardResult.Succeeded, Run(new ReadMeWizardType()));
 			Assert.True(heldBack);
 			Assert.Equal("Written by Jane in Visual Studio VS2005.\r\n", File.ReadAllText(Path.Combine(_Root, "ReadMe.txt")));
 			Assert.NotNull(((VisualStudio.VSProject)_Project.Object).References.Find("System.Xml"));
 		}
 
 		[Fact]
+		public void FinishRunsTheTypeOnlyOnceEveryPageIsValidated()
+		{
+			bool heldBack = false;
+			Dialogs.Answer("Read-me file", delegate(Form form)
+			{
+				Predicate<TextBox> author = delegate(TextBox box) { return box.Name == "Author"; };
+				Dialogs.Find<TextBox>(form, author).Text = "Jane";
+				Dialogs.Click(form, "&Finish");
+				Dialogs.Click(form, "&Next >");
+				Dialogs.Click(form, "&Finish");
+				heldBack = form.DialogResult == DialogResult.None;
+				Dialogs.Find<TextBox>(form, author).Text = "Jane";
+				Dialogs.Click(form, "&Finish");
+			});
+			Assert.Equal(WizardResult.Succeeded, Run(new TwoPageType()));
+			Assert.True(heldBack);
+		}
+
+		[Fact]
 		public void CancelAddsNothing()
 		{
 			Dialogs.Answer("Read-me file", delegate(Form form) { Dialogs.Click(form, "&Cancel"); });
-			Assert.Equal(WizardResult.Cancelled, Run());
+			Assert.Equal(WizardResult.Cancelled, Run(new ReadMeWizardType()));
 			Assert.False(File.Exists(Path.Combine(_Root, "ReadMe.txt")));
 			Assert.Equal(0, ((VisualStudio.VSProject)_Project.Object).References.Count);
 		}

@@ -205,7 +205,7 @@ namespace DevExpress.CodeRush.Wizards
 				return;
 			btnBack.Enabled = _PageIndex > 0 && Page.IsBackEnabled;
 			btnNext.Enabled = _PageIndex < _Pages.Length - 1 && Page.IsNextEnabled;
-			btnFinish.Enabled = (_Manifest == null || ProjectNameDefined) && Page.IsFinishEnabled;
+			btnFinish.Enabled = (_Manifest == null || ProjectNameDefined) && Page.IsFinishEnabled && _PageIndex == _Pages.Length - 1;
 			btnCancel.Enabled = Page.IsCancelEnabled;
 			switch (Page.AcceptButton)
 			{
