@@ -14,7 +14,7 @@ namespace DevExpress.CodeRush.Core
 	// launcher assembly beside this one.
 	public sealed class NewPlugIn
 	{
-		public const string LauncherAssembly = "ZenmeRix.Wizards2008.dll";
+		private const string LauncherAssembly = "ZenmeRix.Wizards2008.dll";
 
 		private NewPlugIn()
 		{
