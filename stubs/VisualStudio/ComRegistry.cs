@@ -19,14 +19,15 @@ namespace VisualStudio
 					method.Invoke(null, new object[] { type });
 		}
 
-		// Every public class with a ProgID.
+		// Every COM-visible public class with a ProgID, as regasm registers them.
 		public static void Register(string assemblyFile, bool register)
 		{
 			Assembly assembly = Assembly.LoadFrom(assemblyFile);
 			foreach (Type type in assembly.GetExportedTypes())
 			{
 				ProgIdAttribute progId = (ProgIdAttribute)Attribute.GetCustomAttribute(type, typeof(ProgIdAttribute));
-				if (progId == null)
+				ComVisibleAttribute visible = (ComVisibleAttribute)(Attribute.GetCustomAttribute(type, typeof(ComVisibleAttribute), false) ?? Attribute.GetCustomAttribute(assembly, typeof(ComVisibleAttribute)));
+				if (progId == null || (visible != null && !visible.Value))
 					continue;
 				if (register)
 				{

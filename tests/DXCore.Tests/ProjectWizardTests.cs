@@ -16,7 +16,7 @@ namespace DXCore.Tests
 		private wizardResult NewProject(string kind, string name)
 		{
 			object[] context = new object[] { "{0F90E1D0-4999-11D1-B6D1-00A0C90F2744}", name, Path.Combine(_Root, name),
-				AppDomain.CurrentDomain.BaseDirectory, true, "Plug-ins", false };
+				AppDomain.CurrentDomain.BaseDirectory, true, "My.Plug-ins", false };
 			return _Dte.LaunchWizard(Path.Combine(_Dte.Solution.get_TemplatePath(kind), "CR.CodeRushProjectWizard.vsz"), ref context);
 		}
 
@@ -42,7 +42,7 @@ namespace DXCore.Tests
 			Assert.Contains("[assembly: AssemblyTitle(\"Explorer\")]", File.ReadAllText(Path.Combine(folder, "AssemblyInfo.cs")));
 			Assert.Contains("public class PlugIn1 : StandardPlugIn", File.ReadAllText(Path.Combine(folder, "PlugIn1.cs")));
 			Assert.Contains("return @\"Tools\";", File.ReadAllText(Path.Combine(folder, "OptExplorer.cs")));
-			Assert.Contains("\"CR_Explorer\", \"CR_Explorer\\CR_Explorer.csproj\"", File.ReadAllText(Path.Combine(_Root, "Plug-ins.sln")));
+			Assert.Contains("\"CR_Explorer\", \"CR_Explorer\\CR_Explorer.csproj\"", File.ReadAllText(Path.Combine(_Root, "My.Plug-ins.sln")));
 		}
 	
 		private static string[] Sorted(string[] names)
@@ -60,6 +60,23 @@ namespace DXCore.Tests
 			string folder = Path.Combine(_Root, "Explorer");
 			Assert.Equal(new string[] { "AssemblyInfo.vb", "Explorer.vbproj", "PlugIn1.vb" }, Sorted(Array.ConvertAll(Directory.GetFiles(folder), Path.GetFileName)));
 			Assert.Contains("<Assembly: AssemblyTitle(\"Explorer\")>", File.ReadAllText(Path.Combine(folder, "AssemblyInfo.vb")));
+		}
+
+		[Fact]
+		public void AnsweringNoToSavingTheOpenSolutionClosesItUnsaved()
+		{
+			Directory.CreateDirectory(Path.Combine(_Root, "Before"));
+			string solution = Path.Combine(_Root, "Before", "Before.sln");
+			_Dte.Solution.Create(Path.Combine(_Root, "Before"), "Before");
+			_Dte.Solution.SaveAs(solution);
+			string saved = File.ReadAllText(solution);
+			File.WriteAllText(Path.Combine(_Root, "Before", "P.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup /></Project>");
+			_Dte.Solution.AddFromFile(Path.Combine(_Root, "Before", "P.csproj"), false);
+
+			Dialogs.Answer("New CodeRush Plug-in Project", delegate(Form form) { Dialogs.Click(form, "&Finish"); });
+			Dialogs.Answer("Microsoft Visual Studio", delegate(Form form) { Dialogs.Click(form, "No"); });
+			Assert.Equal(wizardResult.wizardResultSuccess, NewProject("{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "CR_Explorer"));
+			Assert.Equal(saved, File.ReadAllText(solution));
 		}
 
 		[Fact]

@@ -69,7 +69,8 @@ namespace DXCore.Tests
 				string templates = TemplatePath(NewProject(language));
 				string vsdir = Path.Combine(templates, language == ".csproj" ? "LocalProjectItems" : "Local Project Items", "CodeRush", "CodeRush.vsdir");
 				Assert.Equal(5, File.ReadAllLines(vsdir).Length);
-				Assert.Contains(@"..\..\CR.ToolWindowItemWizard.vsz|{13041012-50AF-4d13-A1E1-4978B21E49CD}|#101|2|#102|", File.ReadAllText(vsdir));
+				Assert.Contains(@"..\..\CR.ToolWindowItemWizard.vsz|{13041012-50AF-4d13-A1E1-4978B21E49CD}|#101|2|#102|"
+					+ Path.Combine(Path.GetDirectoryName(WizardsAssembly), "Wizards", "1033", "DevExpress.CodeRush.WizardUI.dll") + "|205|", File.ReadAllText(vsdir));
 				Assert.Equal(new string[] { "VSWIZARD 7.0", "Wizard=DevExpress.CodeRush.Wizards.OptionsPageItemWizard", "Param=" + (language == ".csproj" ? "CSharp" : "Basic") },
 					File.ReadAllLines(Path.Combine(templates, "CR.OptionsPageItemWizard.vsz")));
 			}

@@ -9,7 +9,7 @@ using System.IO;
 
 namespace DevExpress.CodeRush.Wizards
 {
-	[ ComVisible( false ), 
+	[ ComVisible( true ), 
 	ProgId( "DevExpress.CodeRush.Wizards.FormDesignerItemWizard" ), 
 	Guid( "834E8724-7BA0-4f99-A87F-6E8D6CA2BEB2" ) ]
 	public sealed class FormDesignerItemWizard : DevExpress.CodeRush.Wizards.Base.BaseProjectItemWizard

@@ -36,7 +36,7 @@ namespace DevExpress.CodeRush.Wizards.Base
 					vsPromptResult res = ApplicationObject.ItemOperations.PromptToSave;
 					if (res == vsPromptResult.vsPromptResultCancelled)
 						return wizardResult.wizardResultCancel;
-					saveChanges = true;
+					saveChanges = res == vsPromptResult.vsPromptResultYes;
 				}
 				solution.Close(saveChanges);
 			}
@@ -57,7 +57,7 @@ namespace DevExpress.CodeRush.Wizards.Base
 			{
 				solution.Create(SolutionInstallPath, SolutionName);
 				if (!solution.Saved)
-					solution.SaveAs(Path.ChangeExtension(Path.Combine(SolutionInstallPath, SolutionName), ".sln"));
+					solution.SaveAs(Path.Combine(SolutionInstallPath, SolutionName + ".sln"));
 			}
 		}
 		protected void SetLocalDirectory(string newPath)

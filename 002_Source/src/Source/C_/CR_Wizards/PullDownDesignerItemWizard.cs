@@ -11,7 +11,7 @@ using DevExpress.CodeRush.Wizards.Helpers;
 
 namespace DevExpress.CodeRush.Wizards
 {
-    [ComVisible(false), Guid("834E8724-7BA0-4f99-A87F-6E8D6CA2BEB3"), ProgId("DevExpress.CodeRush.Wizards.PullDownDesignerItemWizard")]
+    [ComVisible(true), Guid("834E8724-7BA0-4f99-A87F-6E8D6CA2BEB3"), ProgId("DevExpress.CodeRush.Wizards.PullDownDesignerItemWizard")]
     public sealed class PullDownDesignerItemWizard :  DevExpress.CodeRush.Wizards.Base.BaseProjectItemWizard
     {
         [ComRegisterFunction]

@@ -160,7 +160,7 @@ namespace DevExpress.CodeRush.Wizards.Helpers
 
 			AdjustVSDIRFile( lVSDIRFullName, lVSZName2, aClassId, aNameResId, aSortPriority, 
 							 aDescriptionResId, 
-							 @"C:\Addins\bin\Wizards\1033\DevExpress.CodeRush.WizardUI.dll", aIconResId, 
+							 Path.Combine( Path.GetDirectoryName( aType.Assembly.Location ), "Wizards", "1033", "DevExpress.CodeRush.WizardUI.dll" ), aIconResId, 
 							 aFlags, aSuggestedBaseNameResId );
 		}
 		
