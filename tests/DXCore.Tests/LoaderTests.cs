@@ -35,6 +35,8 @@ namespace DXCore.Tests
 				Assert.NotNull(items[DemandType.ViewPane, "TestPlugIns.StartUp.TestPane"]);
 				Assert.NotNull(items[DemandType.Service, "TestPlugIn.StartUp.Service"]);
 				Assert.NotNull(items[DemandType.Event, "TestPlugIn.StartUp.Event"]);
+				items.Remove(DemandType.Event, "TestPlugIn.StartUp.Event");
+				Assert.Null(items[DemandType.Event, "TestPlugIn.StartUp.Event"]);
 				Assert.Single(items[DemandType.ToolWindow]);
 				Assert.True(CodeRush.Command.Execute("TestPlugIn.StartUp.Action"));
 				Assert.Equal("TestPlugIn.StartUp.Action executed", LastLogMessage);
@@ -54,7 +56,9 @@ namespace DXCore.Tests
 			using (InstalledPlugIns install = new InstalledPlugIns(new string[] { "StartUp" }, "Idle", "Demand"))
 			{
 				install.Start();
+				PlugInAssembly unloaded = install["StartUp"];
 				install.Restart();
+				Assert.False(unloaded.Loaded);
 				string loaderSettings = Path.Combine(install.Root, "settings", "Loader");
 				Assert.True(File.Exists(Path.Combine(loaderSettings, "system-plugin-profiles.xml")));
 				Assert.True(File.Exists(Path.Combine(loaderSettings, "plugin-profiles.xml")));
@@ -167,6 +171,7 @@ namespace DXCore.Tests
 				Assert.True(install["StartUp"].Loaded);
 				Assert.False(install["Idle"].Loaded);
 				Assert.Empty(install["Idle"].PlugIns);
+				Assert.Equal(PlugInLoadResult.Unauthorized, install["Idle"].Load());
 			}
 		}
 	}

@@ -123,9 +123,8 @@ namespace DevExpress.ZenmeRix.Loader
 		{
 			if (!IsGlobalItemTable)
 			{
-				if (!GlobalItems.Contains(type, name))
-					return;
-				GlobalItems.Remove(type, name);
+				if (GlobalItems.Contains(type, name))
+					GlobalItems.Remove(type, name);
 			}
 			
 			SortedList nameList = GetNameList(type);

@@ -488,8 +488,10 @@ namespace DevExpress.ZenmeRix.Loader {
                 try {
 
                     PlugInLoadResult loadAssemblyResult = LoadAssembly(resolvedFileName, out _Assembly);
-                    if (loadAssemblyResult != PlugInLoadResult.Success)
+                    if (loadAssemblyResult != PlugInLoadResult.Success) {
+                        ChangeState(PlugInState.Unloaded);
                         return loadAssemblyResult;
+                    }
 
                     if (this.AssemblyChanged)
                         _ProfileOnLoad = true;
@@ -544,6 +546,7 @@ namespace DevExpress.ZenmeRix.Loader {
             }
 
             if (!this.Loaded) return;
+            ChangeState(PlugInState.Unloading);
 
             for (int i = _PlugIns.Length - 1; i >= 0; i--) {
                 try {
@@ -553,6 +556,9 @@ namespace DevExpress.ZenmeRix.Loader {
                 }
             }
             _PlugIns = new IPlugIn[0];
+            ChangeState(PlugInState.Unloaded);
+            if (_Collection != null)
+                _Collection.PlugInUnloaded();
         }
 
         public override string ToString() {
