@@ -136,6 +136,11 @@ namespace DXCore.Tests
 			combo[2] = "Ship";
 			combo.RemoveItem(0);
 			Assert.Equal("Ship", combo[1]);
+			MenuComboBox80 custom = (MenuComboBox80)combo;
+			custom.DropDownLines = 8;
+			custom.DropDownWidth = 120;
+			Assert.Equal(8, custom.DropDownLines);
+			Assert.Equal(120, custom.DropDownWidth);
 
 			string changedTo = null;
 			combo.Change += delegate(object sender, MenuComboBoxEventArgs e) { changedTo = e.ComboBox.Text; };

@@ -71,7 +71,7 @@ namespace DevExpress.CodeRush.Menus
             get { return ComboBox.DropDownLines; }
             set
             {
-                if (BuiltIn)
+                if (!BuiltIn)
                     if ((Type == ControlType.ComboBox) || (Type == ControlType.DropDownCombo))
                         ComboBox.DropDownLines = value;
             }
@@ -84,7 +84,7 @@ namespace DevExpress.CodeRush.Menus
             }
             set
             {
-                if (BuiltIn)
+                if (!BuiltIn)
                     if ((Type == ControlType.ComboBox) || (Type == ControlType.DropDownCombo))
                         ComboBox.DropDownWidth = value;
             }
