@@ -343,11 +343,12 @@ namespace ToolBoxCreator {
       return false;
     }
     public virtual void Execute(string[] args) {
+      DTE dte = null;
       try {
         ShowHelp(((RemoveAction)?"Removing":"Registering") + " Visual Studio " + ((vsVersion == 70)?"2002":(vsVersion == 71)?"2003":"2005") + " Toolbox icons...", "");
         Type t  = Type.GetType(System.Configuration.ConfigurationManager.AppSettings[VisualStudioID(vsVersion)] ?? "") ?? Type.GetTypeFromProgID(VisualStudioID(vsVersion), false);
         if(t == null) return;
-        DTE dte = Activator.CreateInstance(t) as DTE;
+        dte = Activator.CreateInstance(t) as DTE;
         MessageFilter.Register();
         if(dte == null) {
           ShowHelp("*** Error:", "Can't create dte instance : VS.NET version - " + vsVersion.ToString());
@@ -417,11 +418,13 @@ namespace ToolBoxCreator {
               tab.Delete();
           }
         }
-        dte.Quit();
-        MessageFilter.Revoke();
       }
       catch(Exception lastError) {
         MessageBox.Show(string.Format("Exception: {0}", lastError.Message));
+      }
+      finally {
+        if(dte != null) dte.Quit();
+        MessageFilter.Revoke();
       }
     }
     void RunWinFormControlsCreator(bool removeAction) {
