@@ -142,7 +142,11 @@ namespace DevExpress.CodeRush.Diagnostics
 		public void SendMethod() { SendMethod(new object[0]); }
 		public void SendMethod(params object[] parameterValues)
 		{
-			MethodBase method = new StackFrame(2, false).GetMethod() ?? new StackFrame(1, false).GetMethod();
+			// The caller: the first frame past this method's overloads and the category logs' SendMethod.
+			int frame = 1;
+			while (new StackFrame(frame, false).GetMethod().Name == "SendMethod")
+				frame++;
+			MethodBase method = new StackFrame(frame, false).GetMethod();
 			string[] values = new string[parameterValues.Length];
 			for (int i = 0; i < values.Length; i++)
 				values[i] = Convert.ToString(parameterValues[i]);

@@ -37,5 +37,16 @@ namespace DXCore.Tests
 				MasterLog.Items.Capacity = capacity;
 			}
 		}
+
+		// SendMethod names its caller and the values given, called with values or without.
+		[Fact]
+		public void SendMethodNamesItsCaller()
+		{
+			LogObject log = new LogObject("Methods", Color.White);
+			log.SendMethod(1, "two");
+			Assert.Equal("MasterLogTests.SendMethodNamesItsCaller(1, two)", MasterLog.Items[MasterLog.Items.Count - 1].Message);
+			log.SendMethod();
+			Assert.Equal("MasterLogTests.SendMethodNamesItsCaller()", MasterLog.Items[MasterLog.Items.Count - 1].Message);
+		}
 	}
 }
