@@ -143,10 +143,9 @@ namespace DevExpress.CodeRush.Diagnostics
 		public void SendMethod(params object[] parameterValues)
 		{
 			// The caller: the first frame past this method's overloads and the category logs' SendMethod.
-			int frame = 1;
-			while (new StackFrame(frame, false).GetMethod().Name == "SendMethod")
-				frame++;
-			MethodBase method = new StackFrame(frame, false).GetMethod();
+			MethodBase method = new StackFrame(1, false).GetMethod();
+			for (int frame = 2; method.Name == "SendMethod"; frame++)
+				method = new StackFrame(frame, false).GetMethod();
 			string[] values = new string[parameterValues.Length];
 			for (int i = 0; i < values.Length; i++)
 				values[i] = Convert.ToString(parameterValues[i]);

@@ -65,13 +65,15 @@ namespace DXCore.Tests
 		[Fact]
 		public void AnsweringNoToSavingTheOpenSolutionClosesItUnsaved()
 		{
-			Directory.CreateDirectory(Path.Combine(_Root, "Before"));
-			string solution = Path.Combine(_Root, "Before", "Before.sln");
-			_Dte.Solution.Create(Path.Combine(_Root, "Before"), "Before");
+			string before = Path.Combine(_Root, "Before");
+			Directory.CreateDirectory(before);
+			string solution = Path.Combine(before, "Before.sln");
+			_Dte.Solution.Create(before, "Before");
 			_Dte.Solution.SaveAs(solution);
 			string saved = File.ReadAllText(solution);
-			File.WriteAllText(Path.Combine(_Root, "Before", "P.csproj"), "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup /></Project>");
-			_Dte.Solution.AddFromFile(Path.Combine(_Root, "Before", "P.csproj"), false);
+			string project = Path.Combine(before, "P.csproj");
+			File.WriteAllText(project, "<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup /></Project>");
+			_Dte.Solution.AddFromFile(project, false);
 
 			Dialogs.Answer("New CodeRush Plug-in Project", delegate(Form form) { Dialogs.Click(form, "&Finish"); });
 			Dialogs.Answer("Microsoft Visual Studio", delegate(Form form) { Dialogs.Click(form, "No"); });
