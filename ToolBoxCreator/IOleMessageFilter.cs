@@ -4,7 +4,7 @@ namespace ToolBoxCreator {
 	[ComImport, 
 	InterfaceType(ComInterfaceType.InterfaceIsIUnknown), 
 	Guid("00000016-0000-0000-C000-000000000046")] 
-	internal partial interface IOleMessageFilter { 
+	internal interface IOleMessageFilter { 
 		[PreserveSig] int HandleInComingCall( int dwCallType, IntPtr hTaskCaller, int dwTickCount, IntPtr lpInterfaceInfo ) ; 
 		[PreserveSig] int RetryRejectedCall( IntPtr hTaskCallee, int dwTickCount, int dwRejectType ) ; 
 		[PreserveSig] int MessagePending( IntPtr hTaskCallee, int dwTickCount, int dwPendingType ) ; 

@@ -1,6 +1,6 @@
 namespace ToolBoxCreator
 {
-    public partial class Platform
+    public class Platform
     {
         private string platformName;
         private string toolBoxPageName;

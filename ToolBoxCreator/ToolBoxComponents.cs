@@ -26,6 +26,4 @@ namespace ToolBoxCreator {
       get { return components; }
     }
   }
-  public partial class Platform {
-  }
 }

@@ -184,8 +184,4 @@ namespace ToolBoxCreator
 		}
 
 	}
-
-	internal partial interface IOleMessageFilter {
-	}
-
 }
