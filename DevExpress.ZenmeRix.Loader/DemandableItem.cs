@@ -30,9 +30,9 @@ namespace DevExpress.ZenmeRix.Loader
         throw new ArgumentNullException("assembly");
       _Assembly = assembly;
       if (name == null)
-        throw new ArgumentNullException(XML_Name);
+        throw new ArgumentNullException("name");
       if (name == string.Empty)
-        throw new ArgumentException("Name cannot be empty.", XML_Name);
+        throw new ArgumentException("Name cannot be empty.", "name");
       _Type = type;
       _Name = name;
       _TriggersLoad = triggersLoad;

@@ -55,8 +55,8 @@ namespace DevExpress.ZenmeRix.Loader
         if (_TypeList == null)
 				{
 					_TypeList = new ArrayList();
-          string[] demandTypeArray = Enum.GetNames(typeof(DemandType));
-          for (int demandType = 0; demandType < demandTypeArray.Length; demandType++)
+          string[] demandTypeNames = Enum.GetNames(typeof(DemandType));
+          for (int i = 0; i < demandTypeNames.Length; i++)
 					  _TypeList.Add(new SortedList());
 				}
 				return _TypeList;
@@ -208,10 +208,10 @@ namespace DevExpress.ZenmeRix.Loader
     {
       get
       {
-        DemandableItem[] table = this[type];
-        IDemandableItem[] result = new IDemandableItem[table.Length];
-        for (int item = 0; item < table.Length; item++)
-          result[item] = table[item];
+        DemandableItem[] items = this[type];
+        IDemandableItem[] result = new IDemandableItem[items.Length];
+        for (int i = 0; i < items.Length; i++)
+          result[i] = items[i];
         return result;
       }
     }

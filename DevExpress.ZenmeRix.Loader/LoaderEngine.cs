@@ -74,7 +74,7 @@ namespace DevExpress.ZenmeRix.Loader
     {
       _LoadDXPlugInsOnly = false;
 
-      string registryRoot = ((CodeRushPaths)ZenmeRixPaths.GetInstance()).RegistryRoot;
+      string registryRoot = ZenmeRixPaths.GetInstance().RegistryRoot;
 
       // Read machine-level override
       ReadLocalMachineValues(registryRoot);
@@ -112,7 +112,7 @@ namespace DevExpress.ZenmeRix.Loader
 
     void ReadUserOverrides()
     {
-      using (DecoupledStorage storage = new DecoupledStorage("Loader", "Options"))
+      using (DecoupledStorage storage = new DecoupledStorage(Constants.STR_Category, "Options"))
       {
         _LoadDXPlugInsOnly = storage.ReadBoolean("Overrides", REG_LoadDXPlugInsOnly, _LoadDXPlugInsOnly);
       }
@@ -123,7 +123,7 @@ namespace DevExpress.ZenmeRix.Loader
       bool result;
       string lastZenmeRixVersion;
       string newZenmeRixVersion;
-      using (DecoupledStorage storage = new DecoupledStorage("Loader", "Options"))
+      using (DecoupledStorage storage = new DecoupledStorage(Constants.STR_Category, "Options"))
       {
         lastZenmeRixVersion = storage.ReadString("General", "LastZenmeRixVersion");
         newZenmeRixVersion = string.Format("{0}.{1}.{2}.{3}", 1, 1, 56, 0);
@@ -152,12 +152,12 @@ namespace DevExpress.ZenmeRix.Loader
 
     void GetSystemPlugIns()
     {
-      GetPlugInAssemblies(Directory.GetFiles(((CodeRushPaths)ZenmeRixPaths.GetInstance()).SystemPlugInsPath, STR_AssemblyPattern), _SystemAssemblies);
+      GetPlugInAssemblies(Directory.GetFiles(ZenmeRixPaths.GetInstance().SystemPlugInsPath, STR_AssemblyPattern), _SystemAssemblies);
     }
 
     void GetPlugIns()
     {
-      GetPlugInAssemblies(Directory.GetFiles(((CodeRushPaths)ZenmeRixPaths.GetInstance()).PlugInsPath, STR_AssemblyPattern), _PlugInAssemblies);
+      GetPlugInAssemblies(Directory.GetFiles(ZenmeRixPaths.GetInstance().PlugInsPath, STR_AssemblyPattern), _PlugInAssemblies);
     }
 
     PlugInAssembly IdleLoadPlugIn(PlugInAssemblyCollection collection)
@@ -190,14 +190,12 @@ namespace DevExpress.ZenmeRix.Loader
 
     string GetStorageReadPath(string fileName)
     {
-      ZenmeRixPaths DXPaths = ZenmeRixPaths.GetInstance();
-      return ((CodeRushPaths)DXPaths).GetSettingsReadPath(Path.Combine("Loader", fileName));
+      return ZenmeRixPaths.GetInstance().GetSettingsReadPath(Path.Combine(Constants.STR_Category, fileName));
     }
 
     string GetStorageWritePath(string fileName)
     {
-      ZenmeRixPaths DXPaths = ZenmeRixPaths.GetInstance();
-      return ((CodeRushPaths)DXPaths).GetSettingsWritePath(Path.Combine("Loader", fileName));
+      return ZenmeRixPaths.GetInstance().GetSettingsWritePath(Path.Combine(Constants.STR_Category, fileName));
     }
 
     void CreateDirectoryIfNeeded(string fileName)
@@ -254,7 +252,7 @@ namespace DevExpress.ZenmeRix.Loader
         File.Copy(fileName, tempFileName, true);
         try
         {
-          if (ReadVersion(tempFileName) != "1.7")
+          if (ReadVersion(tempFileName) != Constants.DEFAULT_Version)
             return false;
 
           MemoryStream ms = new MemoryStream();
@@ -291,15 +289,15 @@ namespace DevExpress.ZenmeRix.Loader
     void LoadProfiles(string fileName, PlugInAssemblyCollection collection)
     {
       ZenmeRixPaths paths = ZenmeRixPaths.GetInstance();
-      string    relativePath = Path.Combine("Loader", fileName);
+      string    relativePath = Path.Combine(Constants.STR_Category, fileName);
 
       // Try the user folder
-      string    filePath = Path.Combine(((CodeRushPaths)paths).SettingsPreferredPath, relativePath);
+      string    filePath = Path.Combine(paths.SettingsPreferredPath, relativePath);
       if (LoadProfilesFromFile(filePath, collection))
         return;
 
       // Try the install folder
-      filePath = Path.Combine(((CodeRushPaths)paths).SettingsInstallPath, relativePath);
+      filePath = Path.Combine(paths.SettingsInstallPath, relativePath);
       if (LoadProfilesFromFile(filePath, collection))
         return;
 
@@ -313,8 +311,8 @@ namespace DevExpress.ZenmeRix.Loader
       GetPlugInUserDataStorage();
       try
       {
-        LoadProfiles("system-plugin-profiles.xml", _SystemAssemblies);
-        LoadProfiles("plugin-profiles.xml", _PlugInAssemblies);
+        LoadProfiles(Constants.FILE_SystemPlugInProfiles, _SystemAssemblies);
+        LoadProfiles(Constants.FILE_PlugInProfiles, _PlugInAssemblies);
       }
       finally
       {
@@ -364,8 +362,8 @@ namespace DevExpress.ZenmeRix.Loader
       GetPlugInUserDataStorage();
       try
       {
-        StoreProfiles("system-plugin-profiles.xml", _SystemAssemblies);
-        StoreProfiles("plugin-profiles.xml", _PlugInAssemblies);
+        StoreProfiles(Constants.FILE_SystemPlugInProfiles, _SystemAssemblies);
+        StoreProfiles(Constants.FILE_PlugInProfiles, _PlugInAssemblies);
       }
       finally
       {
@@ -461,11 +459,11 @@ namespace DevExpress.ZenmeRix.Loader
     {
       ZenmeRixPaths Paths = ZenmeRixPaths.GetInstance();
 
-      fullPath = Path.Combine(((CodeRushPaths)Paths).SystemPlugInsPath, fileName);
+      fullPath = Path.Combine(Paths.SystemPlugInsPath, fileName);
       if (File.Exists(fullPath))
         return true;
 
-      fullPath = Path.Combine(((CodeRushPaths)Paths).PlugInsPath, fileName);
+      fullPath = Path.Combine(Paths.PlugInsPath, fileName);
       if (File.Exists(fullPath))
         return true;
 
@@ -482,7 +480,7 @@ namespace DevExpress.ZenmeRix.Loader
     {
       _PlugInUserDataStorageCount++;
       if (_PlugInUserDataStorageCount == 1)
-        _PlugInUserDataStorage = new DecoupledStorage("Loader", "PlugIn User Data");
+        _PlugInUserDataStorage = new DecoupledStorage(Constants.STR_Category, "PlugIn User Data");
       return _PlugInUserDataStorage;
     }
 
@@ -707,7 +705,7 @@ namespace DevExpress.ZenmeRix.Loader
       if (!DemandableItemTable.GlobalItems.Contains(type, name))
         return DemandResult.ItemNotFound;
 
-      DemandableItem item = (DemandableItem) DemandableItemTable.GlobalItems[type, name];
+      DemandableItem item = DemandableItemTable.GlobalItems[type, name];
 
       PlugInAssembly assembly = item.Assembly;
       if (!assembly.Loaded)

@@ -286,25 +286,25 @@ namespace DevExpress.ZenmeRix.Loader {
         }
         private void RegisterOptionsPages() {
             for (int i = 0; i < _OptionsPageTypes.Length; i++) {
-                Type currentPlugInType = _OptionsPageTypes[i];
+                Type optionsPageType = _OptionsPageTypes[i];
                 try {
-                    CodeRush.Options.Register(currentPlugInType);
+                    CodeRush.Options.Register(optionsPageType);
                 } catch (Exception e) {
-                    Log.SendException(string.Format("Exception raised while registering options page: {0}", currentPlugInType.Name), e);
+                    Log.SendException(string.Format("Exception raised while registering options page: {0}", optionsPageType.Name), e);
                 }
-                Log.SendMsg(ImageType.Options, "Options page registered: {0}", currentPlugInType.Name);
+                Log.SendMsg(ImageType.Options, "Options page registered: {0}", optionsPageType.Name);
             }
 
         }
         private void RegisterToolWindows() {
             for (int i = 0; i < _ToolWindowTypes.Length; i++) {
-                Type currentPlugInType = _ToolWindowTypes[i];
+                Type toolWindowType = _ToolWindowTypes[i];
                 try {
-                    CodeRush.ToolWindows.Register(currentPlugInType);
+                    CodeRush.ToolWindows.Register(toolWindowType);
                 } catch (Exception e) {
-                    Log.SendException(string.Format("Exception raised while registering tool window: {0}", currentPlugInType.Name), e);
+                    Log.SendException(string.Format("Exception raised while registering tool window: {0}", toolWindowType.Name), e);
                 }
-                Log.SendMsg(ImageType.Plug_in, "Tool window registered: {0}", currentPlugInType.Name);
+                Log.SendMsg(ImageType.Plug_in, "Tool window registered: {0}", toolWindowType.Name);
             }
         }
         private void RegisterPlugIns() {
@@ -324,13 +324,13 @@ namespace DevExpress.ZenmeRix.Loader {
         }
         private void RegisterViewPanes() {
             for (int i = 0; i < _ViewPaneTypes.Length; i++) {
-                Type currentPlugInType = _ViewPaneTypes[i];
+                Type viewPaneType = _ViewPaneTypes[i];
                 try {
-                    CodeRush.ViewPane.Register(currentPlugInType);
+                    CodeRush.ViewPane.Register(viewPaneType);
                 } catch (Exception e) {
-                    Log.SendException(string.Format("Exception raised while registering ViewPane: {0}", currentPlugInType.Name), e);
+                    Log.SendException(string.Format("Exception raised while registering ViewPane: {0}", viewPaneType.Name), e);
                 }
-                Log.SendMsg(ImageType.Exception, "ViewPane registered: {0}", currentPlugInType.Name);
+                Log.SendMsg(ImageType.Exception, "ViewPane registered: {0}", viewPaneType.Name);
             }
         }
         private void RegisterAll() {
@@ -825,7 +825,7 @@ namespace DevExpress.ZenmeRix.Loader {
         }
 
         public void StoreToXml(XmlWriter writer) {
-            StoreToXml(writer, "1.7");
+            StoreToXml(writer, Constants.DEFAULT_Version);
         }
         public void LoadFromXml(XmlReader reader, string version) {
             if (reader == null)
@@ -881,7 +881,7 @@ namespace DevExpress.ZenmeRix.Loader {
 
 
         public void LoadFromXml(XmlReader reader) {
-            LoadFromXml(reader, "1.7");
+            LoadFromXml(reader, Constants.DEFAULT_Version);
         }
         #endregion
     }

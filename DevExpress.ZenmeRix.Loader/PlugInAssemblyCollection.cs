@@ -9,7 +9,7 @@ namespace DevExpress.ZenmeRix.Loader {
 	public class PlugInAssemblyCollection : CollectionBase, IPlugInAssemblyCollection, ICollection, IEnumerable, IXmlStorable {
 		private LoaderEngine _Loader;
 		private int _UnloadedPlugInCount;
-		private string _Version = "1.7";
+		private string _Version = Constants.DEFAULT_Version;
 
 		public PlugInAssemblyCollection(LoaderEngine loader) : base() {
 			if(loader == null)
@@ -60,7 +60,7 @@ namespace DevExpress.ZenmeRix.Loader {
 			return IndexOf(fileName) >= 0;
 		}
 		public void CopyTo(IPlugInAssembly[] array, int index) {
-			((ICollection)List).CopyTo(array, index);
+			List.CopyTo(array, index);
 		}
 		public int IndexOf(IPlugInAssembly value) {
 			return List.IndexOf(value);

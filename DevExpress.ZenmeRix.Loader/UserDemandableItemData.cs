@@ -24,11 +24,11 @@ namespace DevExpress.ZenmeRix.Loader {
 			tableForSection[keyName] = value;
 		}
 		private static void LoadTable() {
-			HighPerformanceTimer ht = new HighPerformanceTimer();
-			ht.Start();
+			HighPerformanceTimer timer = new HighPerformanceTimer();
+			timer.Start();
 			try {
 				Table.Clear();
-				using(DecoupledStorage Storage = new DecoupledStorage("Loader", "User DemandableItem Data")) {
+				using(DecoupledStorage Storage = new DecoupledStorage(Constants.STR_Category, "User DemandableItem Data")) {
 					string[] sections = Storage.Sections;
 					for(int i = 0; i < sections.Length; i++) {
 						Hashtable sectionValues = new Hashtable();
@@ -40,17 +40,17 @@ namespace DevExpress.ZenmeRix.Loader {
 				}
 			}
 			finally {
-				ht.Stop();
-				LogUtils.SendTiming("User DemandableItem Data load time", ht.Duration);				
+				timer.Stop();
+				LogUtils.SendTiming("User DemandableItem Data load time", timer.Duration);				
 			}
 		}
 		#endregion
 		#region Internal Methods
 		internal static void StoreTable() {
-			HighPerformanceTimer ht = new HighPerformanceTimer();
-			ht.Start();
+			HighPerformanceTimer timer = new HighPerformanceTimer();
+			timer.Start();
 			try {
-				using(DecoupledStorage Storage = new DecoupledStorage("Loader", "User DemandableItem Data")) {
+				using(DecoupledStorage Storage = new DecoupledStorage(Constants.STR_Category, "User DemandableItem Data")) {
 					Storage.Clear();
 					foreach(string sectionName in Table.Keys) {
 						Hashtable sectionData = (Hashtable)Table[sectionName];
@@ -60,8 +60,8 @@ namespace DevExpress.ZenmeRix.Loader {
 				}
 			}
 			finally {
-				ht.Stop();
-				LogUtils.SendTiming("User DemandableItem Data store time", ht.Duration);					
+				timer.Stop();
+				LogUtils.SendTiming("User DemandableItem Data store time", timer.Duration);					
 			}
 		}
 		internal static bool GetTriggersLoadValue(DemandableItem item) {
