@@ -54,12 +54,12 @@ namespace DX_ContextResolver
 
 		public override string ToString()
 		{
-            string resultToString;
+            string parametersText;
 
-            if (_IgnoreParameters) resultToString = "...";
-            else resultToString = this._Parameters;
+            if (_IgnoreParameters) parametersText = "...";
+            else parametersText = this._Parameters;
 
-            return string.Format("{0}({1})", this._Name, resultToString);
+            return string.Format("{0}({1})", this._Name, parametersText);
 		}
 
 	}

@@ -29,9 +29,9 @@ namespace DX_ContextResolver
 
         public DefaultValue Find(string context, string parameters)
         {
-            foreach (DefaultValue current in this)
-                if (current.Matches(context, parameters))
-                    return current;
+            foreach (DefaultValue defaultValue in this)
+                if (defaultValue.Matches(context, parameters))
+                    return defaultValue;
             return null;
         }
 

@@ -100,7 +100,7 @@ namespace DX_MessageLog
             {
                 dlg.Filter = "ZenmeRix Log Files (*.dxlog)|*.dxlog";
                 dlg.Title = "Save ZenmeRix Log";
-                if (dlg.ShowDialog((IWin32Window)CodeRush.IDE) == DialogResult.OK)
+                if (dlg.ShowDialog(CodeRush.IDE) == DialogResult.OK)
                 {
                     MasterLog.Items.SaveToXmlFile(dlg.FileName);
                 }

@@ -444,8 +444,8 @@ namespace DX_MessageLog {
 			this.ImageBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(254)))), ((int)(((byte)(0)))));
 			this.Name = "MessageWindow";
 			this.Size = new System.Drawing.Size(496, 328);
-			this.WindowShow += new System.EventHandler(this.EventLogWindow_WindowShow);
-			this.WindowHide += new System.EventHandler(this.EventLogWindow_WindowHide);
+			this.WindowShow += new System.EventHandler(this.MessageWindow_WindowShow);
+			this.WindowHide += new System.EventHandler(this.MessageWindow_WindowHide);
 			((System.ComponentModel.ISupportInitialize)(this.events)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.bars)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.popupDataView)).EndInit();
@@ -487,7 +487,7 @@ namespace DX_MessageLog {
 
 		#region Event handlers
 		//---------------------------
-		void EventLogWindow_WindowShow(object sender, System.EventArgs e) {
+		void MessageWindow_WindowShow(object sender, System.EventArgs e) {
 			tlLogItems.BeginUnboundLoad();
 			try {
 				MasterLog.Items.ListChanged += new ListChangedEventHandler(ehListChanged);
@@ -506,7 +506,7 @@ namespace DX_MessageLog {
 		}
 
 		//---------------------------
-		void EventLogWindow_WindowHide(object sender, System.EventArgs e) {
+		void MessageWindow_WindowHide(object sender, System.EventArgs e) {
 			MasterLog.Items.ListChanged -= new ListChangedEventHandler(ehListChanged);
 			tlLogItems.DataSource = null;
 		}
@@ -803,7 +803,7 @@ namespace DX_MessageLog {
 		//---------------------------
 		private void tlLogItems_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e) {
 			DevExpress.CodeRush.Controls.XtraTreeList.TreeListHitInfo info = tlLogItems.GetHitInfo(new Point(e.X, e.Y));
-			if (info.HitInfoType == (HitInfoType)12 || info.HitInfoType == (HitInfoType)1) {
+			if (info.HitInfoType == HitInfoType.Row || info.HitInfoType == HitInfoType.Cell) {
 				if (e.Button == System.Windows.Forms.MouseButtons.Right)
 					popupLogItems.ShowPopup(tlLogItems.PointToScreen(new Point(e.X, e.Y)));
 			}
