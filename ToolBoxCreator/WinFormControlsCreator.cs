@@ -104,10 +104,10 @@ namespace ToolBoxCreator
 
 		private bool ContainsText(ArrayList arr, string name) {
 			for(int i = 0; i < arr.Count; i++) {
-				object[] column = arr[i] as object[];
-				if(column == null)
+				object[] values = arr[i] as object[];
+				if(values == null)
 					return true;
-				if(name.Equals(column[0]))
+				if(name.Equals(values[0]))
 					return true;
 			}
 			return false;
@@ -124,10 +124,10 @@ namespace ToolBoxCreator
 			DataRow[] dataRows = GetRowsByKey(key);
 			if(dataRows == null) return;
 			for(int i = 0; i < dataRows.Length; i++) {
-				object[] array = dataRows[i].ItemArray.Clone() as object[];
-				array.SetValue(rowKey, 3);
-				if(CheckAssembly(array[2])) {
-					arr.Add(array);
+				object[] values = dataRows[i].ItemArray.Clone() as object[];
+				values.SetValue(rowKey, 3);
+				if(CheckAssembly(values[2])) {
+					arr.Add(values);
 				}
 			}
 		}

@@ -111,10 +111,10 @@ namespace ToolBoxCreator {
       ((Bitmap) pictureBox1.Image).MakeTransparent();
     }
 
-    private void ShowHelp(string s1, string s2)
+    private void ShowHelp(string title, string text)
     {
-      if(s1 != "") label1.Text = s1;
-      if(s2 != "") label2.Text = s2;
+      if(title != "") label1.Text = title;
+      if(text != "") label2.Text = text;
       Refresh();
       Application.DoEvents();
     }
@@ -128,21 +128,19 @@ namespace ToolBoxCreator {
     {
       CloseForm(2000);
     }
-    private void CloseForm(int i)
+    private void CloseForm(int delay)
     {
       try
       {
-        tick = Environment.TickCount + i;
+        tick = Environment.TickCount + delay;
         do
         {}
         while(tick - Environment.TickCount > 0);
         Close();
       } catch {}
     }
-    // Nested Types
     private class ComponentInfo
     {
-      // Methods
       public ComponentInfo(ProductItem item, string assembly, string name, string fullName)
       {
         Item = item;
@@ -151,8 +149,6 @@ namespace ToolBoxCreator {
         this.FullName = fullName;
       }
 
-      // Properties      
-      
       public string AppName{
         get{ return Item.AppName;}
       }
@@ -160,7 +156,6 @@ namespace ToolBoxCreator {
         get { return assembly;}
       }
 
-      // Fields
       private string assembly;
       public ProductItem Item;
       public string Name;
@@ -168,7 +163,6 @@ namespace ToolBoxCreator {
     }
 
     private class ComponentComparer: IComparer {
-      // Methods
       public ComponentComparer(toolBoxForm form) {
         this.form = form;
       }
@@ -199,11 +193,9 @@ namespace ToolBoxCreator {
       }
       private static string[] mustBeFirstComponents = new string[] { "GridControl", "SimpleButton", "BarManager", "DockManager", "BarAndDockingController", "DefaultLookAndFeel", "PopupMenu", "SchedulerControl", "PivotGridControl", "TreeList", "NavBarControl", "XtraTabControl", "XtraVerticalGrid", "ASPxGrid", "ASPxDataController", "ASPxDataNavigator", "ASPxLookAndFeelController" };
       private static string[] mustBeFirstApps = new string[] { "XtraEditors", "XtraUtils", "XtraGrid", "XtraBars" };
-      // Fields
       private toolBoxForm form;
     }
 
-    // Fields
     private Label label1;
     private Label label2;
     private string[] args;
@@ -216,7 +208,6 @@ namespace ToolBoxCreator {
     private string path = "";
     private ArrayList appNames = new ArrayList();
     private bool processingPlatform = false;
-    private int ccc = 0;
 
     public bool ShowApps { get{ return this.showApps; } }
     public bool RemoveAction { get { return removeAction; } }
@@ -248,11 +239,11 @@ namespace ToolBoxCreator {
         }
         if(ss.StartsWith("/PLATFORM:")) {
           processingPlatform = true;
-          string pp = ss.Substring(10) + ";";
-          foreach(Platform pl in platforms)
-            if(pp.IndexOf(pl.PlatformName.ToUpper() + ";") != -1)
-              foreach(String spl in pl.ProductNames)
-                appNames.Add(spl);
+          string platformNames = ss.Substring(10) + ";";
+          foreach(Platform platform in platforms)
+            if(platformNames.IndexOf(platform.PlatformName.ToUpper() + ";") != -1)
+              foreach(String productName in platform.ProductNames)
+                appNames.Add(productName);
         }
         if(ss.StartsWith("/APP:")) {
           string name = s.Substring(5);
@@ -367,10 +358,10 @@ namespace ToolBoxCreator {
         dte.Solution.Close(false);
         Directory.Delete(projPath, true);
         dte.ExecuteCommand("View.PropertiesWindow", "");
-        Window propertyWindow = dte.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}");
-        Window toolWindow = dte.Windows.Item("{EEFA5220-E298-11D0-8F78-00A0C9110057}");
-        propertyWindow.Activate();
-        ToolBox toolBox = propertyWindow.Object as ToolBox;
+        Window toolboxWindow = dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox);
+        Window propertiesWindow = dte.Windows.Item(EnvDTE.Constants.vsWindowKindProperties);
+        toolboxWindow.Activate();
+        ToolBox toolBox = toolboxWindow.Object as ToolBox;
         ToolBoxTabs tabs = toolBox.ToolBoxTabs;
         if(path == "") autoDetectPath = true;
         ArrayList components = GetAllComponents();
@@ -444,10 +435,10 @@ namespace ToolBoxCreator {
       string[] interfaceNames = rkInterfaces.GetSubKeyNames();
       foreach(string interfaceName in interfaceNames) {
         Guid guidIid = new Guid(interfaceName);
-        IntPtr ipInteface = IntPtr.Zero;
-        Marshal.QueryInterface(ipUnknown, ref guidIid, out ipInteface);
-        if(ipInteface != IntPtr.Zero) {
-          Marshal.Release(ipInteface);
+        IntPtr ipInterface = IntPtr.Zero;
+        Marshal.QueryInterface(ipUnknown, ref guidIid, out ipInterface);
+        if(ipInterface != IntPtr.Zero) {
+          Marshal.Release(ipInterface);
           RegistryKey rk = rkInterfaces.OpenSubKey(interfaceName);
           object name = rk.GetValue("");
           rk.Close();
@@ -497,40 +488,38 @@ namespace ToolBoxCreator {
       if(errorCount != 0)
         ShowHelp("", string.Format(" * {0} error(s) during creation", errorCount));
     }
-    void GetComponents(string path, ProductItem item, ToolBoxComponents toolBox, ArrayList list) {
-      string fileName = System.IO.Path.Combine(path, toolBox.Assembly + ".dll");
+    void GetComponents(string path, ProductItem item, ToolBoxComponents assemblyComponents, ArrayList list) {
+      string fileName = System.IO.Path.Combine(path, assemblyComponents.Assembly + ".dll");
       if(processingPlatform && this.Path.Length > 0 && !File.Exists(fileName))
         return;
-      foreach(string name in toolBox.Names) {
+      foreach(string name in assemblyComponents.Names) {
         int ind = name.LastIndexOf(".");
         string s = null;
         if(ind > 0)
           s = name.Substring(ind + 1);
         if(s != null)
-          list.Add(new ComponentInfo(item, toolBox.Assembly, s, name));
+          list.Add(new ComponentInfo(item, assemblyComponents.Assembly, s, name));
       }
     }
     protected void GetComponents(ProductItem item, ArrayList list) {
       string path = Path;
       if(autoDetectPath) path = GetPath(item.AppName);
-      ToolBoxComponents[] toolBoxes = item.Components;
-      foreach(ToolBoxComponents toolBox in toolBoxes)
-        GetComponents(path, item, toolBox, list);
+      foreach(ToolBoxComponents assemblyComponents in item.Components)
+        GetComponents(path, item, assemblyComponents, list);
     }
     int RegisterComponent(ToolBoxTab tab, ComponentInfo info) {
       int errors = 0;
-      string path = string.Format(@"{0}, {1}\{2}.dll", info.FullName, Path, info.Assembly);
+      string data = string.Format(@"{0}, {1}\{2}.dll", info.FullName, Path, info.Assembly);
       int countBefore = tab.ToolBoxItems.Count;
       string name = info.Name;
 
-      tab.ToolBoxItems.Add(name, path, vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
+      tab.ToolBoxItems.Add(name, data, vsToolBoxItemFormat.vsToolBoxItemFormatDotNETComponent);
 
-      string compName = info.Name;
       if(countBefore < tab.ToolBoxItems.Count) {
-        ShowHelp("", "created link: " + compName);
+        ShowHelp("", "created link: " + name);
       }
       else if(!processingPlatform) {
-        ShowHelp("", "error link: " + compName);
+        ShowHelp("", "error link: " + name);
         errors++;
       }
       return errors;
@@ -628,7 +617,6 @@ namespace ToolBoxCreator {
     Platform GetPlatform(string appName) {
       foreach(Platform pl in platforms)
         foreach(string str in pl.ProductNames) {
-          ProductItem item = GetProduct(str);
           if(str == appName) return pl;
         }
 
