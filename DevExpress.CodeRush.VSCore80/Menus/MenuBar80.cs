@@ -16,7 +16,7 @@ namespace DevExpress.CodeRush.Menus
                 throw new ArgumentNullException("name");
             try
             {
-                this._Bar = ((Microsoft.VisualStudio.CommandBars._CommandBars)((MenuManager80)Manager.Menus).CommandBars)[name];
+                this._Bar = ((MenuManager80)Manager.Menus).CommandBars[name];
             }
             catch (Exception ex)
             {
@@ -47,10 +47,10 @@ namespace DevExpress.CodeRush.Menus
         {
             IMenuControl res = null;
 
-            Microsoft.VisualStudio.CommandBars.CommandBarControls bars = bar.Controls;
-            for (int i = 1; i <= bars.Count; i++)
+            Microsoft.VisualStudio.CommandBars.CommandBarControls controls = bar.Controls;
+            for (int i = 1; i <= controls.Count; i++)
             {
-                Microsoft.VisualStudio.CommandBars.CommandBarControl cntrl = bars[i];
+                Microsoft.VisualStudio.CommandBars.CommandBarControl cntrl = controls[i];
                 if (((type == ControlType.Any) || (cntrl.Type == EnumConverter.ToMsoControlType(type))) && (cntrl.Caption == caption))
                 {
                     res = Manager.Menus.GetControl(cntrl);
@@ -129,10 +129,10 @@ namespace DevExpress.CodeRush.Menus
             set { Bar.Height = value; }
         }
         public override int ID { get { return Bar.Id; } }
-        public override int Index { get { return (int)(Bar.Index - 1); } }
+        public override int Index { get { return Bar.Index - 1; } }
         public override int Left
         {
-            get { return (int)Bar.Left; }
+            get { return Bar.Left; }
             set { Bar.Left = value; }
         }
         public override string LocalizedName
@@ -158,12 +158,12 @@ namespace DevExpress.CodeRush.Menus
         }
         public override int RowIndex
         {
-            get { return (int)Bar.RowIndex; }
+            get { return Bar.RowIndex; }
             set { Bar.RowIndex = value; }
         }
         public override int Top
         {
-            get { return (int)Bar.Top; }
+            get { return Bar.Top; }
             set { Bar.Top = value; }
         }
         public override BarType Type { get { return EnumConverter.ToBarType(Bar.Type); } }
@@ -174,7 +174,7 @@ namespace DevExpress.CodeRush.Menus
         }
         public override int Width
         {
-            get { return (int)Bar.Width; }
+            get { return Bar.Width; }
             set { Bar.Width = value; }
         }
         public override IEnumerator GetEnumerator()
@@ -185,18 +185,18 @@ namespace DevExpress.CodeRush.Menus
         {
             object cntrlType = EnumConverter.ToMsoControlType(type);
             object id = System.Type.Missing;
-            object instanceID = System.Type.Missing;
             object parameter = System.Type.Missing;
+            object before = System.Type.Missing;
             object temporary = true;
-            Microsoft.VisualStudio.CommandBars.CommandBarControl control = Bar.Controls.Add(cntrlType, id, instanceID,
-                parameter, temporary);
+            Microsoft.VisualStudio.CommandBars.CommandBarControl control = Bar.Controls.Add(cntrlType, id, parameter,
+                before, temporary);
             return Manager.Menus.GetControl(control);
         }
         public override IMenuControl Find(ControlType type, string tag, bool recursive)
         {
-            object cntrlType = (type != ControlType.Any) ? (object)EnumConverter.ToMsoControlType(type) : System.Type.Missing;
+            object cntrlType = (type != ControlType.Any) ? EnumConverter.ToMsoControlType(type) : System.Type.Missing;
             object id = System.Type.Missing;
-            object tagParam = (tag != null) ? (object)tag : System.Type.Missing;
+            object tagParam = (tag != null) ? tag : System.Type.Missing;
             object visible = System.Type.Missing;
             object recur = recursive;
             Microsoft.VisualStudio.CommandBars.CommandBarControl control = Bar.FindControl(cntrlType, id, tagParam,

@@ -55,7 +55,7 @@ namespace DevExpress.CodeRush.Menus {
 			object Temporary = true;
 			MSCommandBars.CommandBar bar = null;
 			try {
-				bar = CommandBars.Add(Name, MenuBar, Position, Temporary);
+				bar = CommandBars.Add(Name, Position, MenuBar, Temporary);
 			} catch(Exception e) {
 				DevExpress.CodeRush.Diagnostics.Menus.Log.SendException("There was a problem creating a MenuBar with the name, " + name, e);
 			}
@@ -66,7 +66,7 @@ namespace DevExpress.CodeRush.Menus {
 		public override bool Exists(string name) {
 			MSCommandBars.CommandBar bar;
 			try {
-				bar = (MSCommandBars.CommandBar)CommandBars[name];
+				bar = CommandBars[name];
 			} catch {
 				bar = null;
 			}
@@ -107,7 +107,7 @@ namespace DevExpress.CodeRush.Menus {
 					return null;
 				MSCommandBars.CommandBar bar;
 				try {
-					bar = (MSCommandBars.CommandBar)CommandBars[name];
+					bar = CommandBars[name];
 				} catch(Exception e) {
 					Diagnostics.Menus.Log.SendException(string.Format("There was a problem getting the CommandBar with the name, \"{0}\"", name), e);
 					bar = null;

@@ -33,7 +33,7 @@ namespace DevExpress.CodeRush.Menus
             Bitmap res = null;
             if (pic.Type == (short)stdole.PICTYPE.PICTYPE_BITMAP)
             {
-                Bitmap tmpBmp = Image.FromHbitmap(new IntPtr(pic.Handle), new IntPtr(pic.hPal)) as Bitmap;
+                Bitmap tmpBmp = Image.FromHbitmap(new IntPtr(pic.Handle), new IntPtr(pic.hPal));
                 res = tmpBmp.Clone() as Bitmap;
             }
             else if (pic.Type == (short)stdole.PICTYPE.PICTYPE_ICON)

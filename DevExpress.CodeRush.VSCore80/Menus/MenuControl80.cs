@@ -322,7 +322,7 @@ namespace DevExpress.CodeRush.Menus {
 					return null;
 				}
 				try {
-					return ((EnvDTE.Command)Commands.Item(commandGroup, commandID));
+					return Commands.Item(commandGroup, commandID);
 				}
 				catch(Exception e) {
 					Diagnostics.Menus.Log.SendException("Could not retrieve command for MenuControl (group = " + commandGroup + ", id = " + ID.ToString() + ")", e);
