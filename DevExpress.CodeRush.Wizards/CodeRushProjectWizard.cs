@@ -101,7 +101,7 @@ namespace DevExpress.CodeRush.Wizards
 			}
 			public void Reset()
 			{
-				((IEnumerator)_Enum).Reset();
+				_Enum.Reset();
 			}
 			public object Current
 			{
@@ -109,7 +109,7 @@ namespace DevExpress.CodeRush.Wizards
 			}
 			public bool MoveNext()
 			{
-				return ((IEnumerator)_Enum).MoveNext();
+				return _Enum.MoveNext();
 			}
 		}
 	}
@@ -235,8 +235,8 @@ namespace DevExpress.CodeRush.Wizards
 		{
 			try
 			{
-				Files.RegisterVSZFile( "VisualStudio.DTE.7.1", aType, true, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#116", 30, "#117", "204", 0, "#118", "CSharp" );
-				Files.RegisterVSZFile( "VisualStudio.DTE.7.1", aType, true, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#116", 30, "#117", "204", 0, "#118", "Basic" );
+				Files.RegisterVSZFile( Constants.PROGID_VS2003, aType, true, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#116", 30, "#117", "204", 0, "#118", "CSharp" );
+				Files.RegisterVSZFile( Constants.PROGID_VS2003, aType, true, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#116", 30, "#117", "204", 0, "#118", "Basic" );
 			}
 			catch (Exception exc)
 			{
@@ -247,8 +247,8 @@ namespace DevExpress.CodeRush.Wizards
 		[ComUnregisterFunction]
 		public static void UnregisterWizard(Type aType)
 		{
-			Files.UnregisterVSZFile( "VisualStudio.DTE.7.1", aType, true, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "CSharp" );
-			Files.UnregisterVSZFile( "VisualStudio.DTE.7.1", aType, true, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "Basic" );
+			Files.UnregisterVSZFile( Constants.PROGID_VS2003, aType, true, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "CSharp" );
+			Files.UnregisterVSZFile( Constants.PROGID_VS2003, aType, true, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "Basic" );
 		}
 
 		protected override wizardResult Execute( object[] aCustomParams )
@@ -310,7 +310,7 @@ namespace DevExpress.CodeRush.Wizards
 						return result;
 					CreateInstallPathIfNeeded();
 					CreateSolutionIfNeeded();
-					Project coderushProject = (Project)solution.AddFromTemplate( Path.Combine( TemplatePath, "PlugInProject" + ProjectFileExtension ), installPath, selectedProjectName, Exclusive );
+					Project coderushProject = solution.AddFromTemplate( Path.Combine( TemplatePath, "PlugInProject" + ProjectFileExtension ), installPath, selectedProjectName, Exclusive );
 
 					Property prop = coderushProject.Properties.Item( "RootNamespace" );
 					prop.Value = selectedProjectName;
@@ -333,10 +333,10 @@ namespace DevExpress.CodeRush.Wizards
 						devAssemblyReference.CopyLocal = false;
 
 					ProjectItem projectItem = coderushProject.ProjectItems.AddFromTemplate(Path.Combine(TemplatePath, "AssemblyInfo" + CodeFileExtension), "AssemblyInfo" + CodeFileExtension );
-					string projectPrefix = ProjectName;
-					if ( projectPrefix.StartsWith( "CR_" ) )
-						projectPrefix = projectPrefix.Substring( 3 );
-					ReplaceArguments(projectItem, new TemplateArgument("PROJECTNAME", projectPrefix ) );
+					string shortProjectName = ProjectName;
+					if ( shortProjectName.StartsWith( "CR_" ) )
+						shortProjectName = shortProjectName.Substring( 3 );
+					ReplaceArguments(projectItem, new TemplateArgument("PROJECTNAME", shortProjectName ) );
 					foreach ( WizardInfo info in manifest )
 					{
 						switch ( manifest.Language )

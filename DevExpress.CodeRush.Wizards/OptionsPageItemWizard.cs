@@ -21,8 +21,8 @@ namespace DevExpress.CodeRush.Wizards
 		{
 			try
 			{
-				Files.RegisterVSZFile( "VisualStudio.DTE.7.1", aType, false, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#113", 2, "#114", "202", 0, "#115", "CSharp" );
-				Files.RegisterVSZFile( "VisualStudio.DTE.7.1", aType, false, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#113", 2, "#114", "202", 0, "#115", "Basic" );
+				Files.RegisterVSZFile( Constants.PROGID_VS2003, aType, false, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#113", 2, "#114", "202", 0, "#115", "CSharp" );
+				Files.RegisterVSZFile( Constants.PROGID_VS2003, aType, false, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "{13041012-50AF-4d13-A1E1-4978B21E49CD}", "#113", 2, "#114", "202", 0, "#115", "Basic" );
 			}
 			catch (Exception exc)
 			{
@@ -33,8 +33,8 @@ namespace DevExpress.CodeRush.Wizards
 		[ComUnregisterFunction]
 		public static void UnregisterWizard(Type aType)
 		{
-			Files.UnregisterVSZFile( "VisualStudio.DTE.7.1", aType, false, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "CSharp" );
-			Files.UnregisterVSZFile( "VisualStudio.DTE.7.1", aType, false, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "Basic" );
+			Files.UnregisterVSZFile( Constants.PROGID_VS2003, aType, false, "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}", "CSharp" );
+			Files.UnregisterVSZFile( Constants.PROGID_VS2003, aType, false, "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}", "Basic" );
 		}
 
 		protected override wizardResult Execute( object[] aCustomParams )

@@ -214,7 +214,7 @@ namespace DevExpress.CodeRush.Wizards
 
         #region Event Handlers
 
-        private void chkIncludeOptions_CheckedChanged(object aSender, System.EventArgs a)
+        private void chkIncludeOptions_CheckedChanged(object aSender, System.EventArgs ea)
         {
             bool lEnabled = chkIncludeOptions.Checked;
 

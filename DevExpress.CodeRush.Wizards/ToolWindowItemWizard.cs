@@ -95,7 +95,7 @@ namespace DevExpress.CodeRush.Wizards
 				DeleteToken(vNewItem, "%ENDEVENTS%");
 			}
 													                   
-			EnvDTE.Window vWindow = vNewItem.Open("{7651A702-06E5-11D1-8EBD-00A0C90F26EA}");
+			EnvDTE.Window vWindow = vNewItem.Open(EnvDTE.Constants.vsViewKindDesigner);
 			vWindow.Activate();
 			return wizardResult.wizardResultSuccess;
 		}

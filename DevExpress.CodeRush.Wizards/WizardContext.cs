@@ -42,9 +42,7 @@ namespace DevExpress.CodeRush.Wizards
 			if (project == null)
 				throw new ArgumentNullException("project");
 			
-			VSProject vVSProject = project.Object as VSProject;
-			
-			return vVSProject;
+			return project.Object as VSProject;
 		}
 		
 		private VisualStudioVersion GetVSVersion()
@@ -64,9 +62,9 @@ namespace DevExpress.CodeRush.Wizards
 			}
 		}
 		
-		public ProjectItem AddFile(string name, string text)
+		public ProjectItem AddFile(string fileName, string text)
 		{
-			if (name == null)
+			if (fileName == null)
 				throw new ArgumentNullException("fileName");
 			if (text == null)
 				throw new ArgumentNullException("text");
@@ -83,7 +81,7 @@ namespace DevExpress.CodeRush.Wizards
 					vFileWriter.Flush();
 				}
 				
-			ProjectItem vNewItem = _Project.ProjectItems.AddFromTemplate(vTempFilename, name);
+			ProjectItem vNewItem = _Project.ProjectItems.AddFromTemplate(vTempFilename, fileName);
 			File.Delete(vTempFilename);
 			
 			return vNewItem;

@@ -162,8 +162,8 @@ namespace DevExpress.CodeRush.Wizards.Base
 			EditPoint ep = doc.StartPoint.CreateEditPoint();
 			vsFindOptions fo = vsFindOptions.vsFindOptionsMatchWholeWord | vsFindOptions.vsFindOptionsMatchCase;
 			TextRanges tr = null;
-			EditPoint epFoundAt = null;
-			while (ep.FindPattern(token, (int)fo, ref epFoundAt, ref tr))
+			EditPoint epTokenEnd = null;
+			while (ep.FindPattern(token, (int)fo, ref epTokenEnd, ref tr))
 			{
 				doc.Selection.MoveToPoint(ep, false);
 				doc.Selection.Delete(token.Length);
@@ -175,7 +175,7 @@ namespace DevExpress.CodeRush.Wizards.Base
 		}
 		protected void ReplaceArguments(ProjectItem item, params TemplateArgument[] args)
 		{
-			Window wnd = item.Open(EnvDTE.Constants.vsViewKindCode);
+			item.Open(EnvDTE.Constants.vsViewKindCode);
 			TextDocument doc = (TextDocument)item.Document.Object("TextDocument");
 			vsFindOptions fo = vsFindOptions.vsFindOptionsMatchInHiddenText |
 									vsFindOptions.vsFindOptionsMatchCase |
@@ -186,18 +186,18 @@ namespace DevExpress.CodeRush.Wizards.Base
 		}
 		protected void ReplaceArguments(string fileName, TemplateArgument[] args)
 		{
-			string oldFile = string.Empty;
+			string text = string.Empty;
 			using (StreamReader reader = new StreamReader(fileName))
 			{
-				oldFile = reader.ReadToEnd();
+				text = reader.ReadToEnd();
 			}
 			for (int i = 0; i < args.Length; i++)
 			{
-				oldFile = oldFile.Replace(args[i].Name, args[i].Value);
+				text = text.Replace(args[i].Name, args[i].Value);
 			}
 			using (StreamWriter sw = new StreamWriter(fileName))
 			{
-				sw.Write(oldFile);
+				sw.Write(text);
 			}
 		}
 		public string CodeFileExtension
@@ -244,7 +244,7 @@ namespace DevExpress.CodeRush.Wizards.Base
 			Log.SendString("New item name", aNewItemName);
 			Log.SendString("Project install directory", aProductInstallDirectory);
 			Log.SendBool("Run silent", aRunSilent);
-			object[] contextParams = new object[] {"{0F90E1D1-4999-11D1-B6D1-00A0C90F2744}",
+			object[] contextParams = new object[] {EnvDTE.Constants.vsWizardAddItem,
 																									   aProjectName,
 																									   aProjectItems,
 																									   aNewItemLocation,

@@ -120,16 +120,16 @@ namespace DevExpress.CodeRush.Wizards.Helpers
 			string lVSZName = GetVSZFileName( aType );
 			string lVSZFileName = Path.Combine( aTemplatePath, lVSZName );
 
-			using ( StreamWriter aWriter = new StreamWriter( lVSZFileName ) )
+			using ( StreamWriter lWriter = new StreamWriter( lVSZFileName ) )
 			{
 				object[] lProgAttr = aType.GetCustomAttributes( typeof( ProgIdAttribute ), false );
 				ProgIdAttribute lProgAttribute = ( ProgIdAttribute )lProgAttr[ 0 ];
 
-				aWriter.WriteLine( "VSWIZARD 7.0" );
-				aWriter.WriteLine( "Wizard=" + lProgAttribute.Value );
+				lWriter.WriteLine( "VSWIZARD 7.0" );
+				lWriter.WriteLine( "Wizard=" + lProgAttribute.Value );
                 if ( language != null && language != string.Empty )
-                    aWriter.WriteLine( "Param=" + language );
-				aWriter.Flush();
+                    lWriter.WriteLine( "Param=" + language );
+				lWriter.Flush();
             }
 
 			return lVSZName;
@@ -152,13 +152,13 @@ namespace DevExpress.CodeRush.Wizards.Helpers
 			if ( !Directory.Exists( lPath ) )
 				Directory.CreateDirectory( lPath );
 
-			string lVSZName2;
+			string lVSDIREntryName;
 			if ( aProject )
-				lVSZName2 = lVSZName;
+				lVSDIREntryName = lVSZName;
 			else
-				lVSZName2 = @"..\..\" + lVSZName;
+				lVSDIREntryName = @"..\..\" + lVSZName;
 
-			AdjustVSDIRFile( lVSDIRFullName, lVSZName2, aClassId, aNameResId, aSortPriority, 
+			AdjustVSDIRFile( lVSDIRFullName, lVSDIREntryName, aClassId, aNameResId, aSortPriority, 
 							 aDescriptionResId, 
 							 Path.Combine( Path.GetDirectoryName( aType.Assembly.Location ), "Wizards", "1033", "DevExpress.CodeRush.WizardUI.dll" ), aIconResId, 
 							 aFlags, aSuggestedBaseNameResId );
